@@ -1,0 +1,27 @@
+using System.Windows;
+using System.Windows.Controls;
+
+using System.Windows.Media.Effects;
+using System.Timers;
+
+using DalnoVel.Model;
+using DalnoVel.Common;
+using DalnoVel.Operation;
+
+
+namespace DalnoVel.Views.Pages
+{
+    /// <summary>
+    /// Interaction logic for XmViewDisclaimerPage.xaml
+    /// </summary>
+    public partial class XmViewDisclaimerPage : UserControl
+    {
+        /// <summary>
+        /// InitializeComponent builds the page from its XAML. The page has no handlers of its own.
+        /// </summary>
+        public XmViewDisclaimerPage()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace DalnoVelWrapper
+{
+	/// <summary>
+	/// This class has no members.
+	/// </summary>
+	internal class MapConverter
+	{
+	}
+}

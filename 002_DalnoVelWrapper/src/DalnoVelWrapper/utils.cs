@@ -123,9 +123,9 @@ namespace DalnoVelWrapper
 			Console.WriteLine("The wrapper calls SaveMap method");
 			if(FullPath != null && FullPath.Length >0)
 			{
-				// A path with no '.' is treated as a folder, except for EZeissY, which always goes
-				// through SaveFile.
-				if (FullPath.LastIndexOf('.') == -1 && type != ControllerType.EZeissY)
+				// A path whose last part has no extension is treated as a folder, except for EZeissY,
+				// which always goes through SaveFile.
+				if (!System.IO.Path.HasExtension(FullPath) && type != ControllerType.EZeissY)
 					return this.SaveFolder(FullPath, cmap, type);
 				else
 				{

@@ -10,7 +10,7 @@ using System.Windows.Input;
 using System.Windows.Media;
 using Xceed.Wpf.Toolkit.PropertyGrid;
 using Xceed.Wpf.Toolkit.PropertyGrid.Editors;
-using DalnoVel.Commands.Globals;
+using static DalnoVel.Commands.Globals;
 using DalnoVel.UIControls;
 using DalnoVel.Utils;
 using static DalnoVel.Utils.Utils;
@@ -323,7 +323,7 @@ namespace DalnoVel
                     }
                     // The linearity and squareness range checks run only for these two controller
                     // types.
-                    if (_xmViewModelEditor._type == ControllerType.Linear_Axis || _xmViewModelEditor._type == ControllerType.Zeiss)
+                    if (_xmViewModelEditor._type == ControllerType.Nikon || _xmViewModelEditor._type == ControllerType.EZeissCAA)
                     {
                         HandleLKAndZeiss(source, isMinus);
                     }

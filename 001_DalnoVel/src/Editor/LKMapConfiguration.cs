@@ -166,9 +166,9 @@ namespace DalnoVel.Editor
         internal protected override void Init(EditorMapFile lmap, string path)
         {
             MapType = "Nikon Map";
-            // "X6" gives upper-case hex padded to at least six digits, e.g. 0x1A2B becomes
-            // "001A2B".
-            DUSN = "" + lmap.dongle.ToString("X6");
+            // The dongle is held as a double: its whole part is shown as upper-case hex padded to
+            // at least six digits, e.g. 0x1A2B becomes "001A2B".
+            DUSN = "" + ((long)lmap.dongle).ToString("X6");
             MachineType = lmap.nikonMachineType;
             // Only carriage returns at either end are removed; inner ones stay.
             MachineType = MachineType.Trim('\r');

@@ -144,7 +144,7 @@ namespace DalnoVel.Editor
         #region Process Functions
         protected override void FillLinearData(EditorMapFile zmap)
         {
-            if (_type == ControllerType.ZEISS_MACHINE)
+            if (_type == ControllerType.EZeissCAA)
             {
                 // An empty first row skips the whole fill. Init has no such guard, so it needs at
                 // least one element in every one of rows 0 to 17.
@@ -162,7 +162,7 @@ namespace DalnoVel.Editor
 
         protected override void UpdateLinearData(EditorMapFile zmap)
         {
-            if (_type == ControllerType.ZEISS_MACHINE)
+            if (_type == ControllerType.EZeissCAA)
             {
                 if (zmap.operationFactors[0].Length != 0)
                 {
@@ -179,7 +179,7 @@ namespace DalnoVel.Editor
 
         protected override void FillSquarenessData(EditorMapFile zmap)
         {
-            if (_type == ControllerType.ZEISS_MACHINE)
+            if (_type == ControllerType.EZeissCAA)
             {
                 // Index 0 is XY, 1 is YZ and 2 is ZX. Both the microns-per-metre and arc-second
                 // strings come from the raw stored value, not from each other's rounded text.
@@ -198,7 +198,7 @@ namespace DalnoVel.Editor
 
         protected override void UpdateSquarenessData(EditorMapFile zmap)
         {
-            if (_type == ControllerType.ZEISS_MACHINE)
+            if (_type == ControllerType.EZeissCAA)
             {
                 // Only the microns-per-metre strings are written back. The arc-second fields reach
                 // the map only through the sync in OnSquarenessPropertyChanged.
@@ -369,7 +369,7 @@ namespace DalnoVel.Editor
         {
             // Only NIKON_MACHINE is filtered. Any other controller type gets the original
             // collection back unchanged.
-            if (_type == ControllerType.NIKON_MACHINE)
+            if (_type == ControllerType.eCtGapsGages)
             {
                 IEnumerable<PropertyDescriptor> qyrProps =
                     from PropertyDescriptor p in originalCollection
@@ -387,7 +387,7 @@ namespace DalnoVel.Editor
 
         private EventDescriptorCollection FilterEvents(EventDescriptorCollection origEvents)
         {
-            if (_type == ControllerType.NIKON_MACHINE)
+            if (_type == ControllerType.eCtGapsGages)
             {
                 IEnumerable<EventDescriptor> qyrEvents =
                     from EventDescriptor e in origEvents

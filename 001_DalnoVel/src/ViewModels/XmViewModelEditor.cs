@@ -10,7 +10,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using DalnoVel.Commands;
-using DalnoVel.Commands.Globals;
+using static DalnoVel.Commands.Globals;
 using DalnoVel.Editor;
 using DalnoVel.UIControls;
 using DalnoVel.Utils;
@@ -309,15 +309,15 @@ namespace DalnoVel.ViewModels
 
                 switch (_type)
                 {
-                   case ControllerType.eCtSolberiaLgmLR1:
+                   case ControllerType.Solberia:
                    case ControllerType.eCtZeissCalypso:
                    case ControllerType.eCtLkEncoder:
-                   case ControllerType.eCtWillrichKing:
-                   case ControllerType.eCtMitutoyoLC32:
+                   case ControllerType.EHexagonBSDEA:
+                   case ControllerType.Mitutoyo:
                    case ControllerType.eCtGapsGages:
-                   case ControllerType.eCtZeissLG:
+                   case ControllerType.EZeissCAA:
                    case ControllerType.eCtMitutoyoQuickScope:
-                   case ControllerType.eCtLkOptical:
+                   case ControllerType.Nikon:
                         result = "(µ)";
                         break;
                 }
@@ -335,17 +335,17 @@ namespace DalnoVel.ViewModels
 
                 switch (_type)
                 {
-                    case ControllerType.eCtSolberiaLgmLR1:
+                    case ControllerType.Solberia:
                     case ControllerType.eCtLkEncoder:
-                    case ControllerType.eCtWillrichKing:
-                    case ControllerType.eCtMitutoyoLC32:
+                    case ControllerType.EHexagonBSDEA:
+                    case ControllerType.Mitutoyo:
                     case ControllerType.eCtGapsGages:
                     case ControllerType.eCtMitutoyoQuickScope:
                         result = @"(µ\m)";
                         break;
                     case ControllerType.eCtZeissCalypso:
-                    case ControllerType.eCtZeissLG:
-                    case ControllerType.eCtLkOptical:
+                    case ControllerType.EZeissCAA:
+                    case ControllerType.Nikon:
                         result = @"(arcsec)";
                         break;
                 }
@@ -1182,7 +1182,7 @@ namespace DalnoVel.ViewModels
             // The stored controller type maps eMitutoyoQS44Y to eCtWillrichKing, and that mapped
             // value drives the unit headers and later saves. InitConfig and LoadMap below still
             // receive the unmapped type.
-            _type = type == ControllerType.eMitutoyoQS44Y ? ControllerType.eCtWillrichKing : type;
+            _type = type == ControllerType.eMitutoyoQS44Y ? ControllerType.EHexagonBSDEA : type;
 
             XData = new ObservableCollection<MapAxisXData>();
             // CollectionChanged handlers are attached only to these first instances. The Handle*
@@ -1299,7 +1299,7 @@ namespace DalnoVel.ViewModels
         {
             switch (type)
             {
-                case ControllerType.eCtWillrichKing:
+                case ControllerType.EHexagonBSDEA:
                     if (model == ControllerModel.DEA_B3C_FB2 || model == ControllerModel.DEA_DC_FDC_RC1)
                     {
                         Config = new DeaMapConfiguration();
@@ -1309,14 +1309,14 @@ namespace DalnoVel.ViewModels
                 case ControllerType.eCtRenishawTuboscale:
                     Config = new BSMapConfiguration();
                     break;
-                case ControllerType.eCtSolberiaLgmLR1:
+                case ControllerType.Solberia:
                     Config = new SolberiaMapConfiguration();
                     break;
-                case ControllerType.eCtMitutoyoLC32:
+                case ControllerType.Mitutoyo:
                 case ControllerType.eCtMitutoyoQuickVision:
                     Config = new MitutoyoMapConfiguration();
                     break;
-                case ControllerType.eCtLkOptical:
+                case ControllerType.Nikon:
                     Config = new LKMapConfiguration();
                     break;
                 case ControllerType.eCtMitutoyoQuickScope:
@@ -1325,13 +1325,13 @@ namespace DalnoVel.ViewModels
                 case ControllerType.eCtLkEncoder:
                     Config = new BaseMapConfiguration();
                     break;
-                case ControllerType.eCtZeissLG:
+                case ControllerType.EZeissCAA:
                     Config = new ZeissMapConfiguration(type);
                     break;
                 case ControllerType.eCtGapsGages:
                     Config = new ZeissMapConfiguration(type);
                     break;
-                case ControllerType.eCtRenishawLGM:
+                case ControllerType.Renishaw:
                     Config = new RenishawMapConfiguration(type);
                     break;
             }

@@ -404,15 +404,15 @@ namespace DalnoVel.ViewModels.Pages
             string res = "";
             switch (mapType_)
             {
-                case DalnoVelWrapper.ControllerType.C11:
+                case DalnoVelWrapper.ControllerType.EZeissCAA:
                     res = (string)Application.Current.Resources["AfterSendZeiss"];
                     break;
-                case DalnoVelWrapper.ControllerType.C4:
+                case DalnoVelWrapper.ControllerType.EHexagonBSDEA:
                 case DalnoVelWrapper.ControllerType.C5:
-                case DalnoVelWrapper.ControllerType.C6:
+                case DalnoVelWrapper.ControllerType.eCtHexagon:
                     res = (string)Application.Current.Resources["AfterSendHexagon"];
                     break;
-                case DalnoVelWrapper.ControllerType.C7:
+                case DalnoVelWrapper.ControllerType.Mitutoyo:
                     res = (string)Application.Current.Resources["AfterSendMitutoyo"];
                     break;
             }
@@ -420,7 +420,7 @@ namespace DalnoVel.ViewModels.Pages
         }
         /// <summary>
         /// Stores the machine number in connections.ini under the controller type name minus its
-        /// first character, so C11 is stored as "11". Nothing is saved when the machine number is
+        /// first character, so EZeissCAA is stored as "ZeissCAA". Nothing is saved when the machine number is
         /// empty.
         /// </summary>
         private void SaveConnectionDetails()
@@ -488,14 +488,14 @@ namespace DalnoVel.ViewModels.Pages
             Text = string.Empty;
             RetryButtonText = (string)Application.Current.Resources["TryAgain"];
             BrowseButtonText = (string)Application.Current.Resources["OpenLocation"];
-            if (ActiveScenario == Globals.Scenario.Online && PreviousPage != Globals.PageIndexes.SendBackTypePageIndex)
+            if (ActiveScenario == Globals.Scenario.Download && PreviousPage != Globals.PageIndexes.SendBackTypePageIndex)
             {
-                // An empty map path defaults to the save directory. C11 maps also get a new
+                // An empty map path defaults to the save directory. Zeiss maps also get a new
                 // temporary subfolder there.
                 if (_mapInstance.FullPath.Length == 0)
                 {
                     _mapInstance.FullPath = Utils.Utils.GetSaveDir();
-                    if (MapType == ControllerType.C11)
+                    if (MapType == ControllerType.EZeissCAA)
                     {
                         _mapInstance.FullPath += Utils.Utils.GenerateTempFolderName();
                         Utils.Utils.CreateFolder(_mapInstance.FullPath);

@@ -4,7 +4,7 @@ using System.IO.Ports;
 using System.Windows;
 using System.Windows.Input;
 using DalnoVel.Commands;
-using DalnoVel.Commands.Globals;
+using static DalnoVel.Commands.Globals;
 using DalnoVel.Properties;
 using DalnoVel.UIControls;
 using DalnoVel.Utils;
@@ -101,23 +101,23 @@ namespace DalnoVel.ViewModels.Pages
         }
 
         /// <summary>
-        /// The parameter is unused. RButton1 turns Serial into Tcp, and Manual or MTConnect stay as
-        /// they are. RButton2 turns Tcp or Manual into Serial. With neither set, nothing changes.
+        /// The parameter is unused. RButton1 turns Rs232 into Ftp, and the TCP/IP and Zeiss links
+        /// stay as they are. RButton2 turns Ftp or TCP/IP into Rs232. With neither set, nothing changes.
         /// </summary>
         private void OnChooseConnection(object num)
         {
             if (RButton1)
             {
-                if (_conType == ConnectionType.Serial)
+                if (_conType == ConnectionType.Rs232)
                 {
-                    _conType = ConnectionType.Tcp;
+                    _conType = ConnectionType.Ftp;
                 }
             }
             else if (RButton2)
             {
-                if (_conType == ConnectionType.Tcp || _conType == ConnectionType.Manual)
+                if (_conType == ConnectionType.Ftp || _conType == ConnectionType.EConnectionTypeTCPIP_DC)
                 {
-                    _conType = ConnectionType.Serial;
+                    _conType = ConnectionType.Rs232;
                 }
             }
         }
@@ -187,7 +187,7 @@ namespace DalnoVel.ViewModels.Pages
         public override bool AskForSave()
         {
 
-            if (((_conType == ConnectionType.Manual || _conType == ConnectionType.Tcp || _conType== ConnectionType.MTConnect) && _ipAddressViewModel.AddressText.Length < 8) || _conType == ConnectionType.Serial && (string.IsNullOrEmpty(_comPort) || string.IsNullOrEmpty(_bps)))
+            if (((_conType == ConnectionType.EConnectionTypeTCPIP_DC || _conType == ConnectionType.Ftp || _conType== ConnectionType.Zeiss) && _ipAddressViewModel.AddressText.Length < 8) || _conType == ConnectionType.Rs232 && (string.IsNullOrEmpty(_comPort) || string.IsNullOrEmpty(_bps)))
             {
                 Utils.Utils.ShowInfo((string)Application.Current.Resources["ConnectDetails"]);
                 return false;
@@ -195,14 +195,14 @@ namespace DalnoVel.ViewModels.Pages
 
             switch (_conType)
             {
-                case ConnectionType.Manual:
-                case ConnectionType.Tcp:
-                case ConnectionType.MTConnect:
+                case ConnectionType.EConnectionTypeTCPIP_DC:
+                case ConnectionType.Ftp:
+                case ConnectionType.Zeiss:
                     // Port and Bps keep their earlier values for network types.
                     _connectionDetails.Ip = _ipAddressViewModel.AddressText;
                     _connectionDetails.UseRs2 = false;
                     break;
-                case ConnectionType.Serial:
+                case ConnectionType.Rs232:
                     _connectionDetails.Port = _comPort;
                     // "9600" gives 9600. Text that is not a number throws FormatException, since
                     // the setter only rejects blank input.

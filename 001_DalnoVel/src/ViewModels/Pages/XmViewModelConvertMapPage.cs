@@ -1,5 +1,5 @@
 using System.Linq;
-using DalnoVel.Commands.Globals;
+using static DalnoVel.Commands.Globals;
 using DalnoVel.Utils;
 using DalnoVel.ViewModels.Pages.Base;
 using DalnoVelWrapper;

@@ -60,7 +60,7 @@ namespace DalnoVel.ViewModels.Pages
                 case (int)ControllerType.Shef:
                     id = "DisclaimerTitleShef";
                     break;
-                case (int)ControllerType.Y:
+                case (int)ControllerType.EZeissY:
                     id = "DisclaimerTitleZeissY";
                     break;
             }
@@ -72,20 +72,20 @@ namespace DalnoVel.ViewModels.Pages
             // "DisclaimerTextDeaFb2", and type CMMC with model UC400 gives "DisclaimerText1C".
             switch ((int)MapType)
             {
-                case (int)ControllerType.CMMC:
+                case (int)ControllerType.Mitutoyo:
                     textId = Model == ControllerModel.CMMC ? "DisclaimerText1A" : Model == ControllerModel.UC400 ? "DisclaimerText1C" : "DisclaimerText1B";
                     break;
-                case (int)ControllerType.Dea:
+                case (int)ControllerType.EHexagonBSDEA:
                 case (int)ControllerType.Canvas:
                     textId = (Model == ControllerModel.DEA_B3C_FB2) || (Model == ControllerModel.BS_B3C_FB2) ? "DisclaimerTextDeaFb2" : "DisclaimerTextDea";
                     break;
                 case (int)ControllerType.Shef:
                     textId = "DisclaimerText3";
                     break;
-                case (int)ControllerType.Zeiss:
+                case (int)ControllerType.EZeissCAA:
                     textId = "DisclaimerTextZeiss";
                     break;
-                case (int)ControllerType.Y:
+                case (int)ControllerType.EZeissY:
                     textId = "DisclaimerTextZeissY";
                     break;
                 default:

@@ -182,8 +182,8 @@ namespace DalnoVel.ViewModels.Pages
                 // A Zeiss map is a folder: a generated folder name is appended to the save
                 // directory, and the folder is created at once. Other types get a generated file
                 // name, with the extension for that map type, inside the save directory.
-                _mapInstance.FullPath = MapType == ControllerType.Zeiss ? Utils.Utils.GetSaveDir() + Utils.Utils.GenerateTempFolderName() : Utils.Utils.GetSaveDir() + "\\" + Utils.Utils.GenerateTempName(Utils.Utils.GetExtensionPerType(MapType));
-                if (MapType == ControllerType.Zeiss) Utils.Utils.CreateFolder(_mapInstance.FullPath);
+                _mapInstance.FullPath = MapType == ControllerType.EZeissCAA ? Utils.Utils.GetSaveDir() + Utils.Utils.GenerateTempFolderName() : Utils.Utils.GetSaveDir() + "\\" + Utils.Utils.GenerateTempName(Utils.Utils.GetExtensionPerType(MapType));
+                if (MapType == ControllerType.EZeissCAA) Utils.Utils.CreateFolder(_mapInstance.FullPath);
             }
             // These are raw numbers cast to PageIndexes, so this depends on the enum's numeric
             // values. OpenLocal goes to 6, every other scenario to 7.

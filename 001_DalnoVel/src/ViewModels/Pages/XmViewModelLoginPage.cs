@@ -4,7 +4,7 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Input;
 using DalnoVel.Commands;
-using DalnoVel.Commands.Globals;
+using static DalnoVel.Commands.Globals;
 using DalnoVel.ViewModels.Pages.Base;
 
 #endregion

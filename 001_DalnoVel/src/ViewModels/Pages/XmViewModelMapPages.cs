@@ -9,7 +9,7 @@ using System.Windows.Input;
 using System.Windows.Interop;
 using System.Windows.Media;
 using DalnoVel.Commands;
-using DalnoVel.Commands.Globals;
+using static DalnoVel.Commands.Globals;
 using DalnoVel.Utils;
 using DalnoVel.ViewModels.Pages.Base;
 using DalnoVelWrapper;
@@ -78,7 +78,7 @@ namespace DalnoVel.ViewModels.Pages
             SetValues("DisclaimerBrush", "DisclaimerColor", "/Assets/warning-icon.png", null, "OpenMap");
             // Folder-based types pick a directory. All other types pick a single file filtered by
             // the extension for their type.
-            if (MapType == ControllerType.Sucofind || MapType == ControllerType.FolderMap || MapType == ControllerType.Zeiss) OpenFolder();
+            if (MapType == ControllerType.Sucofind || MapType == ControllerType.FolderMap || MapType == ControllerType.EZeissCAA) OpenFolder();
             else
             {
                 string ext = GetTypeExtension();
@@ -104,7 +104,7 @@ namespace DalnoVel.ViewModels.Pages
                 // keeps IsPageValid false in that case.
                 _success = false;
                 string failMessage, failSubtitle;
-                if (MapType == ControllerType.Sucofind || MapType == ControllerType.FolderMap || MapType == ControllerType.Zeiss)
+                if (MapType == ControllerType.Sucofind || MapType == ControllerType.FolderMap || MapType == ControllerType.EZeissCAA)
                 {
                     failMessage = "OpenMapFolderFailure";
                     failSubtitle = "OpenMapFolderFailureSubtitle";
@@ -170,7 +170,7 @@ namespace DalnoVel.ViewModels.Pages
             {
                 string createdMapExt = Path.GetExtension(path);
                 // Elmos maps must have no file extension, and any extension fails the open.
-                if (MapType == ControllerType.Elmos && createdMapExt != string.Empty) _success = false;
+                if (MapType == ControllerType.EZeissY && createdMapExt != string.Empty) _success = false;
                 else
                 {
                     string txt = File.ReadAllText(path);
@@ -215,7 +215,7 @@ namespace DalnoVel.ViewModels.Pages
                 case ControllerType.Qisda:
                     NextPage = PageIndexes.DisclaimerPageIndex;
                     break;
-                case ControllerType.Zeiss:
+                case ControllerType.EZeissCAA:
                     NextPage = PageIndexes.CalibTypePageIndex;
                     break;
                 case ControllerType.LkSolberia:
@@ -224,7 +224,7 @@ namespace DalnoVel.ViewModels.Pages
                 case ControllerType.Sucofind:
                     NextPage = PageIndexes.CalibTypePageIndex;
                     break;
-                case ControllerType.Elmos:
+                case ControllerType.EZeissY:
                     NextPage = PageIndexes.CalibTypePageIndex;
                     break;
                 case ControllerType.Mirror:
@@ -382,11 +382,11 @@ namespace DalnoVel.ViewModels.Pages
         public bool RButton1 => MapType == ControllerType.Undefined || MapType == ControllerType.SingleLk;
         public bool RButton2 => MapType == ControllerType.DoubleLk;
         public bool RButton3 => MapType == ControllerType.VW65;
-        public bool RButton4 => MapType == ControllerType.Zeiss;
+        public bool RButton4 => MapType == ControllerType.EZeissCAA;
         public bool RButton5 => MapType == ControllerType.LkSolberia;
         public bool RButton6 => MapType == ControllerType.Sucofind;
         public bool RButton7 => MapType == ControllerType.Mirror;
-        public bool RButton8 => MapType == ControllerType.Elmos;
+        public bool RButton8 => MapType == ControllerType.EZeissY;
         public bool RButton9 => MapType == ControllerType.External;
         public bool RButton10 => MapType == ControllerType.Qisda;
         public bool RButton11 => MapType == ControllerType.MapFile;
@@ -421,10 +421,10 @@ namespace DalnoVel.ViewModels.Pages
                     NextPage = PageIndexes.SelectMapTypePageIndex;
                     break;
                 case 4:
-                    MapType = ControllerType.Zeiss;
+                    MapType = ControllerType.EZeissCAA;
                     // Zeiss skips the dispenser settings page when connection details are already
                     // known.
-                    NextPage = _hasConnectionDetails ? PageIndexes.OpenMapPageIndex : PageIndexes.DispenserSettingsPageIndex;
+                    NextPage = _hasConnectionDetails ? PageIndexes.OpenMapPageIndex : PageIndexes.ConnTypePageIndex;
                     Model = ControllerModel.Zeiss;
                     break;
                 case 5:
@@ -440,7 +440,7 @@ namespace DalnoVel.ViewModels.Pages
                     NextPage = PageIndexes.OpenMapPageIndex;
                     break;
                 case 8:
-                    MapType = ControllerType.Elmos;
+                    MapType = ControllerType.EZeissY;
                     NextPage = PageIndexes.DisclaimerPageIndex;
                     break;
                 case 9:

@@ -3,7 +3,7 @@ using System.Globalization;
 using System.Windows;
 using System.Windows.Input;
 using DalnoVel.Commands;
-using DalnoVel.Commands.Globals;
+using static DalnoVel.Commands.Globals;
 using DalnoVel.Properties;
 using DalnoVel.Utils;
 using DalnoVel.ViewModels.Pages.Base;
@@ -28,25 +28,25 @@ namespace DalnoVel.ViewModels.Pages
                     {
                         // Each case must stay in step with the label of the same number (Option1
                         // to Option4) and with the RButton getter of that number.
-                        controllerModel = MapType == DalnoVelWrapper.ControllerType.Mitsubishi ? ControllerModel.CMMC : ControllerModel.BS_B3C_FB2;                      
+                        controllerModel = MapType == DalnoVelWrapper.ControllerType.Mitutoyo ? ControllerModel.CMMC : ControllerModel.BS_B3C_FB2;                      
                         break;
                     }
 
                 case 2:
                     {
-                        controllerModel = MapType == DalnoVelWrapper.ControllerType.Mitsubishi ? ControllerModel.UC200 : ControllerModel.BS_DC_FDC;                      
+                        controllerModel = MapType == DalnoVelWrapper.ControllerType.Mitutoyo ? ControllerModel.UC200 : ControllerModel.BS_DC_FDC;                      
                         break;
                     }
 
                 case 3:
                     {
-                        controllerModel = MapType == DalnoVelWrapper.ControllerType.Mitsubishi ? ControllerModel.UC100 : ControllerModel.DEA_B3C_FB2;                      
+                        controllerModel = MapType == DalnoVelWrapper.ControllerType.Mitutoyo ? ControllerModel.UC100 : ControllerModel.DEA_B3C_FB2;                      
                         break;
                     }
 
                 case 4:
                     {
-                        controllerModel = MapType == DalnoVelWrapper.ControllerType.Mitsubishi ? ControllerModel.UC400 : ControllerModel.DEA_DC_FDC_RC1;                      
+                        controllerModel = MapType == DalnoVelWrapper.ControllerType.Mitutoyo ? ControllerModel.UC400 : ControllerModel.DEA_DC_FDC_RC1;                      
                         break;
                     }
 
@@ -136,7 +136,7 @@ namespace DalnoVel.ViewModels.Pages
         {
             get
             {
-                return MapType == DalnoVelWrapper.ControllerType.Mitsubishi ? "CMMC" : "B&S B3C/FB2";
+                return MapType == DalnoVelWrapper.ControllerType.Mitutoyo ? "CMMC" : "B&S B3C/FB2";
             }
         }
 
@@ -144,21 +144,21 @@ namespace DalnoVel.ViewModels.Pages
         {
             get
             {
-                return MapType == DalnoVelWrapper.ControllerType.Mitsubishi ? "UC-200" : "B&S DC/FDC";
+                return MapType == DalnoVelWrapper.ControllerType.Mitutoyo ? "UC-200" : "B&S DC/FDC";
             }
         }
         public string Option3
         {
             get
             {
-                return MapType == DalnoVelWrapper.ControllerType.Mitsubishi ? "UC-100" : "Dea B3C/FB2";
+                return MapType == DalnoVelWrapper.ControllerType.Mitutoyo ? "UC-100" : "Dea B3C/FB2";
             }
         }
         public string Option4
         {
             get
             {
-                return MapType == DalnoVelWrapper.ControllerType.Mitsubishi ? "UC-400" : "Dea DC/FDC/RC1";
+                return MapType == DalnoVelWrapper.ControllerType.Mitutoyo ? "UC-400" : "Dea DC/FDC/RC1";
             }
         }
         public Visibility MoreOptionsVisible
@@ -167,7 +167,7 @@ namespace DalnoVel.ViewModels.Pages
             {
                 // Hidden rather than Collapsed, so the options keep their layout space when they
                 // are not shown.
-                return MapType == DalnoVelWrapper.ControllerType.Mitsubishi || MapType == DalnoVelWrapper.ControllerType.BandS || MapType == DalnoVelWrapper.ControllerType.Dea ? Visibility.Visible : Visibility.Hidden;
+                return MapType == DalnoVelWrapper.ControllerType.Mitutoyo || MapType == DalnoVelWrapper.ControllerType.EHexagonBSDEA || MapType == DalnoVelWrapper.ControllerType.EHexagonBSDEA ? Visibility.Visible : Visibility.Hidden;
             }
           
         }
@@ -176,7 +176,7 @@ namespace DalnoVel.ViewModels.Pages
         {
            
             Progress = 30;
-            HelpPageIndex = (int)Commands.Globals.PageIndexes.SelectMapTypePage;
+            HelpPageIndex = (int)Commands.Globals.PageIndexes.SelectMapTypePageIndex;
             SetNextPage(); 
         }
 
@@ -206,12 +206,12 @@ namespace DalnoVel.ViewModels.Pages
             // earlier value.
             if (ActiveScenario == Scenario.Undefined || ActiveScenario == Scenario.OpenLocal)
             {
-                NextPage = MapType == DalnoVelWrapper.ControllerType.Mitsubishi ? Commands.Globals.PageIndexes.ConnectPage : _hasConnectionDetails ? Commands.Globals.PageIndexes.TransferMapPage : Commands.Globals.PageIndexes.SelectConnTypePage;
+                NextPage = MapType == DalnoVelWrapper.ControllerType.Mitutoyo ? Commands.Globals.PageIndexes.ConnectPage : _hasConnectionDetails ? Commands.Globals.PageIndexes.TransferMapPage : Commands.Globals.PageIndexes.ConnTypePageIndex;
             }
             else if (ActiveScenario != Scenario.Update)
             {
 
-                NextPage = MapType == DalnoVelWrapper.ControllerType.Mitsubishi ? Commands.Globals.PageIndexes.ConnectPage : _hasConnectionDetails ? Commands.Globals.PageIndexes.TransferMapPage : Commands.Globals.PageIndexes.SelectConnTypePage;
+                NextPage = MapType == DalnoVelWrapper.ControllerType.Mitutoyo ? Commands.Globals.PageIndexes.ConnectPage : _hasConnectionDetails ? Commands.Globals.PageIndexes.TransferMapPage : Commands.Globals.PageIndexes.ConnTypePageIndex;
             }
             XmLogger.Logger.Debug("Current page: 2 ,Next page: " + (int)NextPage);
         }
@@ -223,7 +223,7 @@ namespace DalnoVel.ViewModels.Pages
 
             if (ActiveScenario == Scenario.Undefined || ActiveScenario == Scenario.OpenLocal)
             {
-                Subtitle = MapType == DalnoVelWrapper.ControllerType.Mitsubishi ? (string)Application.Current.Resources["DownloadMapMitSubTitle"] : (string)Application.Current.Resources["DownloadMapHexSubTitle"];
+                Subtitle = MapType == DalnoVelWrapper.ControllerType.Mitutoyo ? (string)Application.Current.Resources["DownloadMapMitSubTitle"] : (string)Application.Current.Resources["DownloadMapHexSubTitle"];
             }
 
            // OpenLocal reaches this page near the end of its flow, so progress shows 90 instead of
@@ -239,7 +239,7 @@ namespace DalnoVel.ViewModels.Pages
         {
             // RButton1 is also true for Undefined, so leaving without a choice stores the first
             // option. For example, with Mitsubishi and nothing picked, the model becomes CMMC.
-            controllerModel = RButton1 ? (MapType == DalnoVelWrapper.ControllerType.Mitsubishi ? ControllerModel.CMMC : ControllerModel.BS_B3C_FB2) : controllerModel;
+            controllerModel = RButton1 ? (MapType == DalnoVelWrapper.ControllerType.Mitutoyo ? ControllerModel.CMMC : ControllerModel.BS_B3C_FB2) : controllerModel;
             
 
             if (controllerModel != ControllerModel.Undefined)
@@ -250,11 +250,11 @@ namespace DalnoVel.ViewModels.Pages
                 // unchanged.
                 if (controllerModel == ControllerModel.BS_B3C_FB2 || controllerModel == ControllerModel.BS_DC_FDC)
                 {
-                    MapType = DalnoVelWrapper.ControllerType.BandS;
+                    MapType = DalnoVelWrapper.ControllerType.EHexagonBSDEA;
                 }
                 else if (controllerModel == ControllerModel.DEA_DC_FDC_RC1 || controllerModel == ControllerModel.DEA_B3C_FB2)
                 {
-                    MapType = DalnoVelWrapper.ControllerType.Dea;
+                    MapType = DalnoVelWrapper.ControllerType.EHexagonBSDEA;
                 }
                 RestoreConnectionDetails();
                 XmLogger.Logger.Debug("Controller model: " + controllerModel + "Map type: " + MapType);

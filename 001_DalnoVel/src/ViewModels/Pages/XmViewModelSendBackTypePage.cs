@@ -144,7 +144,7 @@ namespace DalnoVel.ViewModels.Pages
                     SetParameters(_connectionDetails.ConType, _connectionDetails.Ip, _connectionDetails.Port, _connectionDetails.Bps);
                     NextPage = PageIndexes.ConfigurationPageSendBackIndex;
                 }
-                else if (MapType == ControllerType.Zeiss)
+                else if (MapType == ControllerType.EZeissCAA)
                 {
                     NextPage = PageIndexes.ConnTypePageIndex;
                 }

@@ -4,14 +4,14 @@ using System.Windows;
 using System.ComponentModel;
 using System.IO;
 using System.Linq;
-using DalnoVel.Commands.Globals;
+using static DalnoVel.Commands.Globals;
 using DalnoVel.Dialogs;
 using DalnoVel.Utils;
 using DalnoVel.Utils.Anketa;
 using DalnoVelWrapper;
 using System.Collections.ObjectModel;
 using System.Runtime.InteropServices;
-using DalnoVel.Utils.XmLogger;
+using static DalnoVel.Utils.XmLogger;
 using System.Globalization;
 using System.Windows.Resources;
 using DalnoVel.Views.MainMenu.Commands;
@@ -143,7 +143,7 @@ namespace DalnoVel.ViewModels.Pages.Base
 
         protected static Commands.Globals.ConnectionDetails _connectionDetails;
 
-        public static ControllerType MapType { get; set; } = ControllerType.None;
+        public static ControllerType MapType { get; set; } = ControllerType.Undefined;
 
         private ControllersList _type;
         public ControllersList SelectedMapType
@@ -228,7 +228,7 @@ namespace DalnoVel.ViewModels.Pages.Base
             // maps are folders and need a new folder under the save directory.
             if (string.IsNullOrEmpty(_mapInstance.FullPath))
             {
-                if (MapType == ControllerType.Zeiss)
+                if (MapType == ControllerType.EZeissCAA)
                 {
                     _mapInstance.FullPath = Utils.GetSaveDir() + Utils.GenerateTempFolderName();
                     Utils.CreateFolder(_mapInstance.FullPath);
@@ -253,7 +253,7 @@ namespace DalnoVel.ViewModels.Pages.Base
                     var backupName = Model + @"\" + _mapData.machineNum + @"\" + DateTime.Now.ToString(@"yyyy", CultureInfo.InvariantCulture) + "\\";
                     var backupDir = Utils.GetBackupDir() + "\\" + backupName;
 
-                    if (MapType == ControllerType.Zeiss)
+                    if (MapType == ControllerType.EZeissCAA)
                     {
                         // The Zeiss path is reduced to its directory with a trailing separator
                         // before the folder is copied.
@@ -279,7 +279,7 @@ namespace DalnoVel.ViewModels.Pages.Base
                 }
                 else
                 {
-                    var failMsg = MapType == ControllerType.Zeiss ? "ZeissReadMapFailed" : "ReadMapFailed";
+                    var failMsg = MapType == ControllerType.EZeissCAA ? "ZeissReadMapFailed" : "ReadMapFailed";
                     var error = (string)App.Current.Resources[failMsg];
                     _mapInstance.ErrorMessage = error;
                     Logger.Error(error);
@@ -290,7 +290,7 @@ namespace DalnoVel.ViewModels.Pages.Base
                 Logger.Error("Download map failed :" + _mapInstance.ErrorMessage);
                 // The temporary Zeiss folder is removed and the path cleared, so the next attempt
                 // starts with a fresh folder.
-                if (MapType == ControllerType.Zeiss)
+                if (MapType == ControllerType.EZeissCAA)
                 {
                     Utils.DeleteFolder(_mapInstance.FullPath);
                     _mapInstance.FullPath = string.Empty;
@@ -313,7 +313,7 @@ namespace DalnoVel.ViewModels.Pages.Base
                 {
                     case ControllerModel.BS_DC_FDC:
                     case ControllerModel.DEA_DC_FDC_RC1:
-                        _connectionDetails.ConType = ConnectionType.Tcpip;
+                        _connectionDetails.ConType = ConnectionType.EConnectionTypeTCPIP_DC;
                         break;
                     case ControllerModel.BS_B3C_FB2:
                     case ControllerModel.DEA_B3C_FB2:
@@ -376,7 +376,7 @@ namespace DalnoVel.ViewModels.Pages.Base
                                 // For a restored TCP/IP entry, the type comes from the model:
                                 // Zeiss uses its own type, DC/FDC models use plain TCP/IP, and all
                                 // others use FTP.
-                                _connectionDetails.ConType = Model == ControllerModel.Zeiss ? ConnectionType.Zeiss : ((Model == ControllerModel.BS_DC_FDC || Model == ControllerModel.DEA_DC_FDC_RC1) ? ConnectionType.Tcpip : ConnectionType.Ftp);
+                                _connectionDetails.ConType = Model == ControllerModel.Zeiss ? ConnectionType.Zeiss : ((Model == ControllerModel.BS_DC_FDC || Model == ControllerModel.DEA_DC_FDC_RC1) ? ConnectionType.EConnectionTypeTCPIP_DC : ConnectionType.Ftp);
 
                                 _hasConnectionDetails = true;
                             }
@@ -474,16 +474,16 @@ namespace DalnoVel.ViewModels.Pages.Base
                 case ControllerType.LkSolberia:
                     ext = "LK files (*.dat)|*.dat";
                     break;
-                case ControllerType.DEA:
+                case ControllerType.EHexagonBSDEA:
                     ext = "DEA |*.dat;*.bin|Brown & Sharpe files|*.dat;*.bin";
                     break;
-                case ControllerType.Zeiss:
+                case ControllerType.EZeissCAA:
                     ext = "Zeiss files (*.caa)|*.caa";
                     break;
                 case ControllerType.EasyCmm:
                     ext = "EasyCMM files (*.map)|*.map";
                     break;
-                case ControllerType.ZeissY:
+                case ControllerType.EZeissY:
                     ext = "Zeiss Y files (*.*)|*.*";
                     break;
                 case ControllerType.Renishaw:
@@ -508,7 +508,7 @@ namespace DalnoVel.ViewModels.Pages.Base
             if (!string.IsNullOrEmpty(_mapInstance.FullPath))
             {
                 // LK Solberia, Nikon and Zeiss maps are folders; every other type is a single file.
-                if ((MapType == ControllerType.LkSolberia || MapType == ControllerType.Nikon) || MapType == ControllerType.Zeiss)
+                if ((MapType == ControllerType.LkSolberia || MapType == ControllerType.Nikon) || MapType == ControllerType.EZeissCAA)
                 {
                     bChosen = Directory.Exists(_mapInstance.FullPath);
                 }
@@ -532,7 +532,7 @@ namespace DalnoVel.ViewModels.Pages.Base
             
             // For Mixed or DEA, the concrete type detected in the file replaces MapType, so later
             // save and send calls use that type.
-            if(MapType == ControllerType.Mixed || MapType == ControllerType.DEA)
+            if(MapType == ControllerType.Mixed || MapType == ControllerType.EHexagonBSDEA)
             {
                 MapType = (ControllerType)mapData.mapFileType;
             }
@@ -651,7 +651,7 @@ namespace DalnoVel.ViewModels.Pages.Base
             try
             {
                 // These are the same folder-type map kinds as in GetDownloadedMap.
-                if ((MapType == ControllerType.LkSolberia || MapType == ControllerType.Nikon) || MapType == ControllerType.Zeiss)
+                if ((MapType == ControllerType.LkSolberia || MapType == ControllerType.Nikon) || MapType == ControllerType.EZeissCAA)
                 {
                     SaveBackupFolder();
                 }
@@ -682,7 +682,7 @@ namespace DalnoVel.ViewModels.Pages.Base
         /// </summary>
         protected bool IsBackupExist()
         {
-            var isDir = (MapType == ControllerType.LkSolberia || MapType == ControllerType.Nikon) || MapType == ControllerType.Zeiss;
+            var isDir = (MapType == ControllerType.LkSolberia || MapType == ControllerType.Nikon) || MapType == ControllerType.EZeissCAA;
             var extension = Path.GetExtension(_mapInstance.FullPath);
             var backupFolderName = GenerateBackupFolderPath();
             backupFolderName += isDir ? "" : Path.GetFileNameWithoutExtension(_mapInstance.FullPath) + extension;

@@ -44,6 +44,7 @@ namespace DalnoVel.ViewModels
                 { PageIndexes.EditMapPageIndex, new XmViewModelEditMapPage() },
                 { PageIndexes.CalibTypePageIndex, new XmViewModelCalibTypePage() },
                 { PageIndexes.SixParamsCalibPageIndex, new XmViewModelSixParamsCalibPage() },
+                { PageIndexes.CalibSquarePageIndex, new XmViewModelCalibSquarePage() },
                 { PageIndexes.SendBackTypePageIndex, new XmViewModelSendBackTypePage() },
                 { PageIndexes.LastIndex, new XmViewModelSummaryPage() },
                 { PageIndexes.OpenMapPageIndex, new XmViewModelOpenMapPage() },

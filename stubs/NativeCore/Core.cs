@@ -4,7 +4,7 @@
 //   ControllersRoot/<address>/map.txt; ControllersRoot is the DALNOVEL_CONTROLLERS environment
 //   variable, else DalnoVelControllers in the temp folder. The address is the one SetParameters
 //   gave for the link: the COM port for RS232, the service IP for Zeiss CAA, the DEA address for
-//   DEA over TCP/IP, else the TCP/IP address. Nothing goes over a network.
+//   DEA over TCP/IP, else the TCP/IP address; without one, "default". Nothing goes over a network.
 // - every map is kept in one plain text format of the stand-in's own (MapFile.cs).
 // - the licence server stand-in always refuses: no licence, demo mode.
 using System;
@@ -195,8 +195,9 @@ namespace Core
 				: type == E_MapType.EZeissCAA ? s.serviceIpAddressForCaa
 				: s.isDea && connection == EXpertConnectionType.EConnectionTypeTCPIP_DC ? s.tcpipAddressDea
 				: s.tcpipAddress;
-			string folder = string.IsNullOrEmpty(address) ? null : Path.Combine(ControllersRoot, address);
-			if (folder == null || !Directory.Exists(folder))
+			// Without an address the controller is the one named "default".
+			string folder = Path.Combine(ControllersRoot, string.IsNullOrEmpty(address) ? "default" : address);
+			if (!Directory.Exists(folder))
 			{
 				Fail("The controller at '" + address + "' does not answer.");
 				return null;

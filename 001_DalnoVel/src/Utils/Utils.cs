@@ -25,7 +25,7 @@ namespace DalnoVel.Utils
         {
             get
             {
-                var dir = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "DalnoVel");
+                var dir = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData, Environment.SpecialFolderOption.DoNotVerify), "DalnoVel");
                 Directory.CreateDirectory(dir);
                 return dir;
             }
@@ -41,7 +41,7 @@ namespace DalnoVel.Utils
             get
             {
                 var folder = GetEntry("MapFolder");
-                return string.IsNullOrEmpty(folder) ? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), "DalnoVel") : folder;
+                return string.IsNullOrEmpty(folder) ? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments, Environment.SpecialFolderOption.DoNotVerify), "DalnoVel") : folder;
             }
         }
 

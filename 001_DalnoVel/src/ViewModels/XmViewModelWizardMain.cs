@@ -97,7 +97,8 @@ namespace DalnoVel.ViewModels
 
         /// <summary>
         /// Starts the scenario named by the parameter: a new map is made on the CreateMap page,
-        /// every other scenario starts by choosing the map.
+        /// "Convert" is the Update scenario begun on the ConvertMap page, and every other scenario
+        /// starts by choosing the map.
         /// </summary>
         public ICommand ScenarioCommand => new XmRelayCommand(StartScenario);
 
@@ -123,29 +124,32 @@ namespace DalnoVel.ViewModels
 
         private void StartScenario(object scenario)
         {
-            XmViewModelPageBase.ActiveScenario = (Scenario)Enum.Parse(typeof(Scenario), (string)scenario);
+            var convert = (string)scenario == "Convert";
+            XmViewModelPageBase.ActiveScenario = convert ? Scenario.Update : (Scenario)Enum.Parse(typeof(Scenario), (string)scenario);
             _history.Push(_currentIndex);
-            MoveTo(XmViewModelPageBase.ActiveScenario == Scenario.Create ? PageIndexes.CreateMapPageIndex : PageIndexes.SelectMapPageIndex);
+            MoveTo(convert ? PageIndexes.ConvertMapPageIndex
+                : XmViewModelPageBase.ActiveScenario == Scenario.Create ? PageIndexes.CreateMapPageIndex : PageIndexes.SelectMapPageIndex);
         }
 
         /// <summary>
-        /// The page is shown before its Update runs, so a page that sends the wizard back from
-        /// Update leaves it where the mediator put it.
+        /// The page's Update runs before it is shown, so its view shows what Update set. A page
+        /// that sends the wizard back from its Update is not shown.
         /// </summary>
         private void MoveTo(PageIndexes index)
         {
             var page = _pages[index];
             if (CurrentPage != null)
-            {
-                CurrentPage.IsCurrentPage = false;
                 page.PreviousPage = _currentIndex;
-            }
             _currentIndex = index;
+            XmLogger.Logger.Debug("Wizard page: " + index);
             page.CreateProgressBar();
+            page.Update();
+            if (_currentIndex != index)
+                return;
+            if (CurrentPage != null)
+                CurrentPage.IsCurrentPage = false;
             page.IsCurrentPage = true;
             CurrentPage = page;
-            XmLogger.Logger.Debug("Wizard page: " + index);
-            page.Update();
             CommandManager.InvalidateRequerySuggested();
         }
 

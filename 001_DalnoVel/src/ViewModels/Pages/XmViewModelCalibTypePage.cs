@@ -75,16 +75,19 @@ namespace DalnoVel.ViewModels.Pages
         {
             base.Update();
 
-            // The third option exists only for OpenLocal. In other scenarios the selection is
-            // moved back to the first option, so a hidden option cannot stay selected.
+            // The third option exists only for OpenLocal. In other scenarios the selection and the
+            // route are moved back to the first option, so a hidden option cannot stay selected.
             ShowThirdOption = ActiveScenario == Scenario.OpenLocal ? Visibility.Visible : Visibility.Collapsed;
             if (ActiveScenario != Scenario.OpenLocal)
             {
                 RButton3 = false;
+                RButton2 = false;
                 RButton1 = true;
+                NextPage = PageIndexes.SixParamsCalibPageIndex;
                 // The RButton properties raise no change notification themselves, so the view sees
                 // the reset only through these explicit calls.
                 OnPropertyChanged("RButton3");
+                OnPropertyChanged("RButton2");
                 OnPropertyChanged("RButton1");
             }
         }

@@ -290,8 +290,7 @@ namespace DalnoVel.ViewModels.Pages
             {
                 StartEditor();
             }
-
-            if (_type == StatusType.SelectLocation)
+            else if (_type == StatusType.SelectLocation)
             {
                 _result = XmViewModelConfigurationPage.Result.Undefined;
                 string mapPath = string.Empty;
@@ -359,6 +358,9 @@ namespace DalnoVel.ViewModels.Pages
                     ShowPath = Visibility.Visible;
                     ProgressBarVisibility = Visibility.Hidden;
                     ShowBackupPath = (_type == StatusType.RetrievedMap) ? Visibility.Visible : Visibility.Collapsed;
+                    // The download's backup is in the backup folder of the map's type, machine
+                    // number and year, as OpenMap's backup.
+                    FilePathBackup = string.Format((string)Application.Current.Resources["MapLocationBackup"], GenerateBackupFolderPath());
                     Icon = "/Assets/success-icon.png";
                     RetryButtonText = (string)Application.Current.Resources["OpenEditor"];
                     XmLogger.Logger.Debug("Current page: 6 ,Operation Success");
@@ -462,11 +464,6 @@ namespace DalnoVel.ViewModels.Pages
             {
                 FilePath = string.Format((string)Application.Current.Resources[filepath], _mapInstance.FullPath);
             }
-
-            // The backup path is the backup directory joined to the map's file name by plain
-            // string concatenation.
-            string backupFilePath = Utils.Utils.GetBackupDir() + System.IO.Path.GetFileName(_mapInstance.FullPath);
-            FilePathBackup = string.Format((string)Application.Current.Resources["MapLocationBackup"], backupFilePath);
 
 
             _result = XmViewModelConfigurationPage.Result.Undefined;

@@ -65,6 +65,18 @@ namespace DalnoVel.ViewModels.Pages
             return FileName.Length > 0;
         }
 
+        /// <summary>
+        /// The map converted is the one of this name and type in the save folder, as the editor's
+        /// convert dialog names its maps.
+        /// </summary>
+        public override bool AskForSave()
+        {
+            UpdateFormat();
+            MapType = SelectedType;
+            _mapInstance.FullPath = Utils.Utils.GetSaveDir() + FileName + Extension;
+            return true;
+        }
+
         public override string DisplayName => "ConvertaMap";
     }
 }

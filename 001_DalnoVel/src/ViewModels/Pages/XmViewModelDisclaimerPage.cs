@@ -25,7 +25,7 @@ namespace DalnoVel.ViewModels.Pages
         {
             Progress = 30;
             // This is the default route. Update overrides it for OpenLocal and LkSolberia, and
-            // other scenarios keep it.
+            // sets it again for the other scenarios.
             NextPage = PageIndexes.DownloadLocationPageIndex;
             HelpPageIndex = 3;
         }
@@ -50,6 +50,7 @@ namespace DalnoVel.ViewModels.Pages
             }
             else
             {
+                NextPage = PageIndexes.DownloadLocationPageIndex;
                 Progress = 30;
             }
 

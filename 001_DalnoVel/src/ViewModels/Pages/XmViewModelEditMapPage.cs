@@ -30,9 +30,6 @@ namespace DalnoVel.ViewModels.Pages
         {
             base.Update();
 
-            // A new editor is built on each Update, with the current map instance, data, model and
-            // scenario.
-            EditorWindow editorWindow = new EditorWindow(MapType, _mapInstance, _mapData, Model, ActiveScenario);
             MainWindow wizWindow = Application.Current.Windows.OfType<MainWindow>().First();
             XmViewModelWizardMain wizardMainViewModel = (XmViewModelWizardMain)(wizWindow).DataContext;
             // The wizard's buttons stay disabled while the editor is pending.

@@ -180,7 +180,7 @@ namespace DalnoVel.ViewModels.Pages
                     {
                         _mapInstance.FullPath = path;
                         StoreSettings("MapDir", Path.GetDirectoryName(_mapInstance.FullPath));
-                        if (MapType == ControllerType.VW65)
+                        if (MapType == ControllerType.EHexagonBSDEA)
                         {
                             // A result of 1 selects Type4, and any other non-negative result
                             // selects Type5.
@@ -201,12 +201,12 @@ namespace DalnoVel.ViewModels.Pages
             if (ActiveScenario == Scenario.Update) NextPage = PageIndexes.EditMapPageIndex;
             else switch (MapType)
             {
-                case ControllerType.SingleLk:
+                case ControllerType.Mitutoyo:
                     NextPage = PageIndexes.CalibTypePageIndex;
                     break;
                 case ControllerType.VW63:
                 case ControllerType.VW64:
-                case ControllerType.VW65:
+                case ControllerType.EHexagonBSDEA:
                     NextPage = PageIndexes.CalibTypePageIndex;
                     break;
                 case ControllerType.DoubleLk:
@@ -264,7 +264,7 @@ namespace DalnoVel.ViewModels.Pages
         {
             Progress = 10;
             HelpPageIndex = 7;
-            SelectedType = ControllerType.SingleLk;
+            SelectedType = ControllerType.Mitutoyo;
             XStep = XEnd = XStart = YStep = YEnd = YStart = ZStep = ZEnd = ZStart = 0;
         }
 
@@ -325,6 +325,8 @@ namespace DalnoVel.ViewModels.Pages
             // SaveMap, so the save goes to that path.
             _mapInstance.FullPath = GenerateTempFullPath(GetExtensionPerType(SelectedType));
             _mapInstance.SaveMap(_edMap, SelectedType, ref m_changedParametersList);
+            // The editor reads the new map from its path, not a map read before.
+            _mapData = null;
         }
 
         internal override bool IsPageValid()
@@ -379,9 +381,9 @@ namespace DalnoVel.ViewModels.Pages
         /// Undefined also selects the first option, so one radio button is checked before any type
         /// is chosen.
         /// </summary>
-        public bool RButton1 => MapType == ControllerType.Undefined || MapType == ControllerType.SingleLk;
+        public bool RButton1 => MapType == ControllerType.Undefined || MapType == ControllerType.Mitutoyo;
         public bool RButton2 => MapType == ControllerType.DoubleLk;
-        public bool RButton3 => MapType == ControllerType.VW65;
+        public bool RButton3 => MapType == ControllerType.EHexagonBSDEA;
         public bool RButton4 => MapType == ControllerType.EZeissCAA;
         public bool RButton5 => MapType == ControllerType.LkSolberia;
         public bool RButton6 => MapType == ControllerType.Sucofind;
@@ -409,7 +411,7 @@ namespace DalnoVel.ViewModels.Pages
             switch (int.Parse((string)num, NumberStyles.AllowLeadingSign | NumberStyles.AllowDecimalPoint, CultureInfo.CurrentCulture))
             {
                 case 1:
-                    MapType = ControllerType.SingleLk;
+                    MapType = ControllerType.Mitutoyo;
                     NextPage = PageIndexes.SelectMapTypePageIndex;
                     break;
                 case 2:
@@ -417,7 +419,7 @@ namespace DalnoVel.ViewModels.Pages
                     NextPage = PageIndexes.DisclaimerPageIndex;
                     break;
                 case 3:
-                    MapType = ControllerType.VW65;
+                    MapType = ControllerType.EHexagonBSDEA;
                     NextPage = PageIndexes.SelectMapTypePageIndex;
                     break;
                 case 4:
@@ -467,18 +469,18 @@ namespace DalnoVel.ViewModels.Pages
         public override void Update()
         {
             base.Update();
-            // The model is reset on every visit, so a Zeiss or VW65 model chosen earlier does not
+            // The model is reset on every visit, so a Zeiss or DEA model chosen earlier does not
             // carry over.
             Model = ControllerModel.Undefined;
             // Scenarios without a case keep the current MapType and NextPage.
             switch (ActiveScenario)
             {
                 case Scenario.OpenLocal:
-                    MapType = ControllerType.SingleLk;
+                    MapType = ControllerType.Mitutoyo;
                     NextPage = PageIndexes.OpenMapPageIndex;
                     break;
                 case Scenario.Download:
-                    MapType = ControllerType.SingleLk;
+                    MapType = ControllerType.Mitutoyo;
                     NextPage = PageIndexes.SelectMapTypePageIndex;
                     break;
                 case Scenario.LkSolberia:
@@ -486,7 +488,7 @@ namespace DalnoVel.ViewModels.Pages
                     NextPage = PageIndexes.OpenMapPageIndex;
                     break;
                 case Scenario.Update:
-                    MapType = ControllerType.SingleLk;
+                    MapType = ControllerType.Mitutoyo;
                     NextPage = PageIndexes.OpenMapPageIndex;
                     HelpPageIndex = 15;
                     break;

@@ -219,7 +219,9 @@ namespace DalnoVel.ViewModels.Pages
         public override void Update()
         {
             base.Update();
-          
+            // The choice follows the wizard's model: Undefined in a new run, the model chosen when
+            // the page is visited again.
+            controllerModel = Model;
 
             if (ActiveScenario == Scenario.Undefined || ActiveScenario == Scenario.OpenLocal)
             {

@@ -119,7 +119,7 @@ namespace DalnoVel.ViewModels.Pages
             // The flags are reset on every visit, so a save made earlier does not count for this
             // one.
             _msgViewed = _savedCommandSent = false;
-            SendBackSubTitle = (string)Application.Current.Resources[(int)ActiveScenario == (int)Scenario.OpenLocal ? "DownloadMapSendBackSubTitle" : "SolberiaMapSendBackSubTitle"];
+            SendBackSubTitle = (string)Application.Current.Resources[ActiveScenario == Scenario.LkSolberia ? "SolberiaMapSendBackSubTitle" : "DownloadMapSendBackSubTitle"];
             SendBackButton = (string)Application.Current.Resources[ActiveScenario == Scenario.LkSolberia ? "SendBackSave" : "SendBackSend"];
             SaveButton = (string)Application.Current.Resources[ActiveScenario == Scenario.LkSolberia ? "SaveCMM" : "SaveLocally"];
             OnPropertyChanged("SendBackSubTitle");

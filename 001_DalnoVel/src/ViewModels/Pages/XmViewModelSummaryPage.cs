@@ -50,12 +50,12 @@ namespace DalnoVel.ViewModels.Pages
             base.Update();
 
             bool isFromSendType = false;
-            if ((PreviousPage == Globals.PageIndexes.SendBackTypePageIndex))
+            if ((PreviousPage == Globals.PageIndexes.SendBackTypePageIndex) && m_mapSaved)
             {
                 isFromSendType = true;
             }
 
-            // The subtitle changes when the previous page was the send-back type page.
+            // The subtitle says saved when the send-back type page saved the map.
             string s = isFromSendType ? "SaveSuccess" : "Summary";
             Subtitle = (string)Application.Current.Resources[s];
         }

@@ -137,6 +137,10 @@ namespace DalnoVel.ViewModels.Pages.Base
         public static ControllerModel Model { get; set; }
         public static Scenario ActiveScenario { get; set; }
         public static bool m_editorChanged { get; set; } = false;
+        /// <summary>
+        /// Whether the last SaveMap wrote the map.
+        /// </summary>
+        protected static bool m_mapSaved;
         public static List<string> m_changedParametersList = new List<string>();
         public static bool isOpened = false;
 
@@ -170,7 +174,7 @@ namespace DalnoVel.ViewModels.Pages.Base
         protected int licenseOption;
 
         protected bool _hasConnectionDetails;
-        private string[] typesMitutoyo = { "CMMC", "UC100", "UC200", "UC400" };
+        private static readonly string[] typesMitutoyo = { "CMMC", "UC100", "UC200", "UC400" };
 
         protected XmViewModelPageBase()
         {
@@ -249,33 +253,16 @@ namespace DalnoVel.ViewModels.Pages.Base
 
                 if (success)
                 {
-                    //save backup files
-                    var backupName = Model + @"\" + _mapData.machineNum + @"\" + DateTime.Now.ToString(@"yyyy", CultureInfo.InvariantCulture) + "\\";
-                    var backupDir = Utils.GetBackupDir() + "\\" + backupName;
-
                     if (MapType == ControllerType.EZeissCAA)
                     {
                         // The Zeiss path is reduced to its directory with a trailing separator
                         // before the folder is copied.
                         _mapInstance.FullPath = Path.GetDirectoryName(_mapInstance.FullPath) + "\\";
-                        Utils.CopyFolder(_mapInstance.FullPath, backupDir, false);
                     }
-                    else
-                    {
-                        Utils.CreateFolder(backupDir);
-                        backupDir += Path.GetFileName(_mapInstance.FullPath);
-                        // File.Copy does not overwrite, so a second download in the same year
-                        // raises IOException. It is only logged, and the download still counts as
-                        // successful.
-                        try
-                        {
-                            File.Copy(_mapInstance.FullPath, backupDir);
-                        }
-                        catch (IOException ex)
-                        {
-                            Logger.Error(ex.Message);
-                        }
-                    }
+                    // The backup goes where OpenMap's backup goes and IsBackupExist looks. A copy
+                    // already there is kept; the failure is only logged, and the download still
+                    // counts as successful.
+                    SaveBackup();
                 }
                 else
                 {
@@ -380,16 +367,16 @@ namespace DalnoVel.ViewModels.Pages.Base
 
                                 _hasConnectionDetails = true;
                             }
-                            else if (conParams[1] == "RS2")
+                            else if (conParams[1] == "RS232")
                             {
                                 _connectionDetails.UseRs2 = true;
-                                _connectionDetails.Port = conParams[4];
+                                _connectionDetails.Port = conParams[3];
                                 int bin;
                                 // The baud rate is parsed with the current culture. If parsing
                                 // fails, Bps keeps its earlier value and the connection is still
-                                // marked RS232. Field 4 holds the port and field 6 holds the rate,
+                                // marked RS232. Index 3 holds the port and index 5 the rate,
                                 // matching "Model,RS232,Port,COM1,BPS,9600" split on commas.
-                                if (Int32.TryParse(conParams[6], NumberStyles.AllowLeadingSign | NumberStyles.AllowDecimalPoint, CultureInfo.CurrentCulture, out bin))
+                                if (Int32.TryParse(conParams[5], NumberStyles.AllowLeadingSign | NumberStyles.AllowDecimalPoint, CultureInfo.CurrentCulture, out bin))
                                 {
                                     _connectionDetails.Bps = bin;
                                 }
@@ -495,9 +482,14 @@ namespace DalnoVel.ViewModels.Pages.Base
             }
             return ext;
         }
+        /// <summary>
+        /// The map read becomes the wizard's map, so the editor opened after it shows this map.
+        /// </summary>
         protected bool ConvertMap()
         {
             var mapData = _mapInstance.ReadMapfile(MapType);
+            if (mapData != null && mapData.readingSucceed)
+                _mapData = mapData;
             return mapData != null && mapData.readingSucceed;
         }
 
@@ -507,15 +499,8 @@ namespace DalnoVel.ViewModels.Pages.Base
 
             if (!string.IsNullOrEmpty(_mapInstance.FullPath))
             {
-                // LK Solberia, Nikon and Zeiss maps are folders; every other type is a single file.
-                if ((MapType == ControllerType.LkSolberia || MapType == ControllerType.Nikon) || MapType == ControllerType.EZeissCAA)
-                {
-                    bChosen = Directory.Exists(_mapInstance.FullPath);
-                }
-                else
-                {
-                    bChosen = File.Exists(_mapInstance.FullPath);
-                }
+                // A map already opened, as a folder or as a file, is taken as it is.
+                bChosen = Directory.Exists(_mapInstance.FullPath) || File.Exists(_mapInstance.FullPath);
             }
             // When no existing map is at the stored path, the user picks one. A negative result
             // from OpenFile means nothing was chosen.
@@ -529,16 +514,15 @@ namespace DalnoVel.ViewModels.Pages.Base
             }
 
             var mapData = _mapInstance.ReadMapfile(MapType);
-            
-            // For Mixed or DEA, the concrete type detected in the file replaces MapType, so later
-            // save and send calls use that type.
-            if(MapType == ControllerType.Mixed || MapType == ControllerType.EHexagonBSDEA)
-            {
-                MapType = (ControllerType)mapData.mapFileType;
-            }
 
             if (mapData != null && mapData.readingSucceed)
             {
+                // For Mixed or DEA, the concrete type detected in the file replaces MapType, so
+                // later save and send calls use that type.
+                if (MapType == ControllerType.Mixed || MapType == ControllerType.EHexagonBSDEA)
+                {
+                    MapType = (ControllerType)mapData.mapFileType;
+                }
                 _mapData = mapData;
                 return true;
             }
@@ -578,6 +562,7 @@ namespace DalnoVel.ViewModels.Pages.Base
             // A demo license never saves. SaveMap receives the changed-parameter list by reference
             // and may alter it.
             var success = !IsDemoLicense() && _mapInstance.SaveMap(_mapData, MapType, ref m_changedParametersList);
+            m_mapSaved = success;
 
             if (!success)
             {
@@ -650,8 +635,8 @@ namespace DalnoVel.ViewModels.Pages.Base
         {
             try
             {
-                // These are the same folder-type map kinds as in GetDownloadedMap.
-                if ((MapType == ControllerType.LkSolberia || MapType == ControllerType.Nikon) || MapType == ControllerType.EZeissCAA)
+                // A folder map is backed up as a folder, a file map as a file.
+                if (Directory.Exists(_mapInstance.FullPath))
                 {
                     SaveBackupFolder();
                 }
@@ -682,7 +667,7 @@ namespace DalnoVel.ViewModels.Pages.Base
         /// </summary>
         protected bool IsBackupExist()
         {
-            var isDir = (MapType == ControllerType.LkSolberia || MapType == ControllerType.Nikon) || MapType == ControllerType.EZeissCAA;
+            var isDir = Directory.Exists(_mapInstance.FullPath);
             var extension = Path.GetExtension(_mapInstance.FullPath);
             var backupFolderName = GenerateBackupFolderPath();
             backupFolderName += isDir ? "" : Path.GetFileNameWithoutExtension(_mapInstance.FullPath) + extension;
@@ -693,7 +678,7 @@ namespace DalnoVel.ViewModels.Pages.Base
         /// The path is the backup root, then the type name without its first character, then the
         /// machine number, then the four-digit year.
         /// </summary>
-        private string GenerateBackupFolderPath()
+        protected string GenerateBackupFolderPath()
         {
             var machineNum = _mapData?.machineNum ?? "";
             var backupFolderName = Utils.GetBackupDir() + MapType.ToString().Substring(1) + @"\" + machineNum + @"\" + DateTime.Now.ToString(@"yyyy", CultureInfo.InvariantCulture) + "\\";

@@ -130,8 +130,11 @@ namespace DalnoVel.Tests
             Assert.Equal("13", config.LZY);
             Assert.Equal("1.5", config.SquareXY);
             config.RYZ = "0.5";
+            config.fY = "1.25";
             config.Update(map);
             Assert.Equal(0.5, map.operationFactors[11][0]);
+            // fY and LYY show one factor; the edited one is kept.
+            Assert.Equal(1.25, map.operationFactors[7][0]);
         }
 
         [Fact]

@@ -166,10 +166,13 @@ namespace DalnoVel.Editor
             {
                 if (zmap.operationFactors[0].Length != 0)
                 {
-                    // UpdateData also writes rows 0, 7 and 14, so whichever of the two runs later
-                    // sets the stored value. The styles allow only a sign and a decimal point:
-                    // grouping separators, exponents, surrounding spaces and empty text throw
-                    // FormatException.
+                    // UpdateData also writes rows 0, 7 and 14 from LXX, LYY and LZZ, so a factor
+                    // whose LXX, LYY or LZZ was left as read takes the fX, fY or fZ entry there.
+                    // The styles allow only a sign and a decimal point: grouping separators,
+                    // exponents, surrounding spaces and empty text throw FormatException.
+                    if (LXX == Math.Round((decimal)zmap.operationFactors[0][0], 8).ToString()) LXX = fX;
+                    if (LYY == Math.Round((decimal)zmap.operationFactors[7][0], 8).ToString()) LYY = fY;
+                    if (LZZ == Math.Round((decimal)zmap.operationFactors[14][0], 8).ToString()) LZZ = fZ;
                     zmap.operationFactors[0][0] = double.Parse(fX, NumberStyles.AllowLeadingSign | NumberStyles.AllowDecimalPoint, CultureInfo.CurrentCulture);
                     zmap.operationFactors[7][0] = double.Parse(fY, NumberStyles.AllowLeadingSign | NumberStyles.AllowDecimalPoint, CultureInfo.CurrentCulture);
                     zmap.operationFactors[14][0] = double.Parse(fZ, NumberStyles.AllowLeadingSign | NumberStyles.AllowDecimalPoint, CultureInfo.CurrentCulture);

@@ -90,8 +90,10 @@ namespace DalnoVel.Tests
             Assert.Equal(2.5m, config.moY);
             Assert.Equal("1000000.0000", config.fZ1);
             config.fX = "1.00002";
+            config.SAxis = true;
             config.Update(map);
             Assert.Equal(1.00002, map.operationFactors[0][0]);
+            Assert.True(map.axisSyncExist);
         }
 
         [Fact]

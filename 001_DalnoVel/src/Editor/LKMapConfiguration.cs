@@ -163,6 +163,14 @@ namespace DalnoVel.Editor
             wmap.squarness[2] = double.Parse(SquareZX, NumberStyles.AllowLeadingSign | NumberStyles.AllowDecimalPoint, CultureInfo.CurrentCulture);
         }
 
+        /// <summary>
+        /// The S axis flag is edited in the grid and written back with the map.
+        /// </summary>
+        protected override void UpdateData(EditorMapFile lmap)
+        {
+            lmap.axisSyncExist = SAxis;
+        }
+
         internal protected override void Init(EditorMapFile lmap, string path)
         {
             MapType = "Nikon Map";

@@ -174,7 +174,8 @@ namespace DalnoVel.Editor
             wmap.xSpherePosition = double.Parse(SpherePositionX,System.Globalization.NumberStyles.AllowLeadingSign | System.Globalization.NumberStyles.AllowDecimalPoint, System.Globalization.CultureInfo.CurrentCulture);
             wmap.ySpherePosition = double.Parse(SpherePositionY, System.Globalization.NumberStyles.AllowLeadingSign | System.Globalization.NumberStyles.AllowDecimalPoint, System.Globalization.CultureInfo.CurrentCulture);
             wmap.zSpherePosition = double.Parse(SpherePositionZ, System.Globalization.NumberStyles.AllowLeadingSign | System.Globalization.NumberStyles.AllowDecimalPoint, System.Globalization.CultureInfo.CurrentCulture);
-
+            // The activation is edited in the grid too.
+            wmap.mapActivate = FileActivation;
         }
     }
 }

@@ -269,6 +269,9 @@ namespace DalnoVel
                         // 1.5.
                         bool res = double.TryParse(source.Value.ToString(), NumberStyles.AllowLeadingSign | NumberStyles.AllowDecimalPoint,
                                                     CultureInfo.CurrentCulture, out var value) || isMinus;
+                        // The grid edits a flag, such as the DEA "2nd Arm machine", as the text True
+                        // or False, which is kept and reported like a number.
+                        res = res || bool.TryParse(source.Value.ToString(), out _);
                         bool isSourceValueString = (source.Value is string);
 
                         if (!res && isSourceValueString)
@@ -533,25 +536,32 @@ namespace DalnoVel
                     // keeps the typed text, so the comparison below still sees the original entry.
                     if (String.IsNullOrWhiteSpace(strText) || res == false)
                     {
-                        senderTextBox.Text = "0.0000000000";
+                        senderTextBox.Text = 0d.ToString("f10");
                         _xmViewModelEditor.DataChanged();
                         res = true;
                     }
                     // The graph is redrawn only for a column other than the first, only when the
                     // text differs from what the cell held on focus, and not while any entry is
-                    // invalid.
+                    // invalid. The grid writes the edit into the row only after this event, so the
+                    // undo step and the graph are taken once it has; the step goes to the edited
+                    // tab even when the edit ends because another tab was clicked.
                     if (res && _xmViewModelEditor.CellInfo.Column != null &&
                         _xmViewModelEditor.CellInfo.Column.DisplayIndex != 0 &&
                         strText != m_initialText && !_xmViewModelEditor.invalidFlag)
                     {
                         var columnNumber = _xmViewModelEditor.CellInfo.Column.DisplayIndex;
                         List<double> xValues = _xmViewModelEditor.GetColumnData(columnNumber);
-                        _xmViewModelEditor.AddStep();
-                        ObservableCollection<ChartRequestInfo> newRequestList = new ObservableCollection<ChartRequestInfo>();
-                        newRequestList.Add(new ChartRequestInfo(_xmViewModelEditor.GetHAxisLabels(),
-                            _xmViewModelEditor.GetGraphData().Key,
-                            ChartLineType.BezierKnotsType));
-                        ucGraph.RequestData = newRequestList;
+                        var tab = _xmViewModelEditor.SelectedIndex;
+                        Dispatcher.BeginInvoke(new Action(() =>
+                        {
+                            _xmViewModelEditor._undoRedoManager.AddStep(_xmViewModelEditor, tab);
+                            _xmViewModelEditor.CanDoOperations();
+                            ObservableCollection<ChartRequestInfo> newRequestList = new ObservableCollection<ChartRequestInfo>();
+                            newRequestList.Add(new ChartRequestInfo(_xmViewModelEditor.GetHAxisLabels(),
+                                _xmViewModelEditor.GetGraphData().Key,
+                                ChartLineType.BezierKnotsType));
+                            ucGraph.RequestData = newRequestList;
+                        }));
                     }
                 }
             }
@@ -564,9 +574,9 @@ namespace DalnoVel
         /// <param name="e"></param>
         private void Ed1_Closing(object sender, CancelEventArgs e)
         {
-            // The prompt appears only for unsaved changes from the grids or the property grid, and
-            // never when closing is driven by the back command.
-            if ((_xmViewModelEditor._wasChanged || _xmViewModelEditor._wasPropertyGridChanged) && !_xmViewModelEditor._wasSaved && !_xmViewModelEditor._fromBackCommand)
+            // The prompt appears for changes not applied yet, from the grids or the property grid,
+            // and never when closing is driven by the back command. Apply clears both flags.
+            if ((_xmViewModelEditor._wasChanged || _xmViewModelEditor._wasPropertyGridChanged) && !_xmViewModelEditor._fromBackCommand)
             {
                 MessageBoxResult result = ShowQuestion((string)Application.Current.Resources["ChangesNotApplied"]);
                 if (result == MessageBoxResult.Yes)
@@ -909,6 +919,8 @@ namespace DalnoVel
                 if (current is DataGridCell)
                 {
                     dg.SelectionMode = DataGridSelectionMode.Single;
+                    // The clicked cell becomes CellInfo, whose column the cell edit plots.
+                    _xmViewModelEditor.CellInfo = new DataGridCellInfo((DataGridCell)current);
                 }
                 else
                 {
@@ -1042,12 +1054,15 @@ namespace DalnoVel
                         }
                         else if (e.Key == Key.Back)
                         {
-                            // The column comes from CellInfo, the last cell or header clicked, not
-                            // from this cell.
-                            if (_xmViewModelEditor.CellInfo.Column.DisplayIndex != 0)
+                            // The positions in the first column are never cleared. The text
+                            // reaches the row through the two-way binding, and the zeroed cell is
+                            // a change and an undo step like an edit.
+                            if (cell.Column.DisplayIndex != 0)
                             {
                                 double newValue = 0.000;
                                 textBlock.Text = newValue.ToString("f10");
+                                _xmViewModelEditor.DataChanged();
+                                _xmViewModelEditor.AddStep();
                             }
                         }  
                     }
@@ -1124,8 +1139,8 @@ namespace DalnoVel
                         {
                             // Range checks run only for the property last recorded by
                             // HandleLinearity or HandleSquareness. valueAsStr is passed by ref so
-                            // a restored value replaces it, and the empty-or-minus reset below
-                            // then leaves the restore in place.
+                            // a restored value replaces it, and the empty-or-minus reset below,
+                            // which tests valueAsStr again, then leaves the restore in place.
                             HandleLinearityValidityCheck(selectedItem, ref valueAsStr, isMinus);
                         }
                         else if (((CustomPropertyItem)selectedItem).Category.Equals("Squareness") && m_changedPropName == selectedItem.PropertyName)
@@ -1133,7 +1148,7 @@ namespace DalnoVel
                             HandleSquarenessValidityCheck(selectedItem, ref valueAsStr, isMinus);
                         }
 
-                        if (valueAsStr == string.Empty || isMinus)
+                        if (valueAsStr == string.Empty || valueAsStr.All(c => c == '-'))
                         {
                             // An empty or lone-minus value falls back to a default: "1" for
                             // linearity items with PropertyOrder up to 3, and "0" for the
@@ -1213,8 +1228,9 @@ namespace DalnoVel
             if (((CustomPropertyItem)selectedItem_).PropertyOrder <= 3)
             {
                 // An invalid range result, an empty entry or a lone minus shows the message and
-                // restores the first entry of _mapData.operationFactors row PropertyOrder - 1, so
-                // order 1 reads row 0.
+                // restores the first entry of the _mapData.operationFactors row the configuration
+                // shows: row PropertyOrder - 1 for LK (order 1 reads row 0), and rows 0, 7 and 14
+                // for Zeiss. It is written as text, as the configuration's Fill writes it.
                 if ((!m_isPropertyGridDataValid || value_ == string.Empty) || isMinus_)
                 {
                     CustomMessageBoxWindow cmbw = new CustomMessageBoxWindow((string)Application.Current.Resources["TenThousandValueLinearity"],
@@ -1223,8 +1239,8 @@ namespace DalnoVel
                                                  MessageBoxImage.Hand);
                     cmbw.ShowDialog();
 
-                    ((CustomPropertyItem)selectedItem_).Value =
-                                    _xmViewModelEditor._mapData.operationFactors[((CustomPropertyItem)selectedItem_).PropertyOrder - 1][0];
+                    int row = (((CustomPropertyItem)selectedItem_).PropertyOrder - 1) * (_xmViewModelEditor._type == ControllerType.EZeissCAA ? 7 : 1);
+                    ((CustomPropertyItem)selectedItem_).Value = Math.Round((decimal)_xmViewModelEditor._mapData.operationFactors[row][0], 8).ToString();
                     value_ = ((CustomPropertyItem)selectedItem_).Value as string;
                     m_isPropertyGridDataValid = true;
                     m_isNeedUpdate = true;

@@ -28,13 +28,14 @@ namespace DalnoVel.ViewModels
         }
 
         /// <summary>
-        /// Goes back one step; zeroState tells whether the tab is back to the map as loaded.
+        /// Goes back one step; zeroState tells whether every tab is back to the map as loaded, since
+        /// the editor then counts the grids as unchanged.
         /// </summary>
         public void Undo(XmViewModelEditor editor, int tabIndex, ref bool zeroState)
         {
             if (CanUndo(tabIndex))
                 Restore(editor, tabIndex, --_current[tabIndex]);
-            zeroState = _current[tabIndex] == 0;
+            zeroState = _current.All(step => step == 0);
         }
 
         public void Redo(XmViewModelEditor editor, int tabIndex)

@@ -67,6 +67,12 @@ namespace DalnoVel.ViewModels
         /// dual rows are empty.
         /// </summary>
         private const double    TOLERANCE = 0.00000000001;
+        /// <summary>
+        /// The map index of each AData and DData row: the fill leaves empty rows out, and the
+        /// update writes each row back to the index it was read from.
+        /// </summary>
+        private readonly List<int> _armRows = new List<int>();
+        private readonly List<int> _dualRows = new List<int>();
         public  bool            _wasChanged;
         public  bool            _wasPropertyGridChanged;
         public  bool            _wasSaved;
@@ -102,9 +108,9 @@ namespace DalnoVel.ViewModels
         public bool CanExecuteMenuCommand { get; set; }
 
         /// <summary>
-        /// Undo acts on the history of the current tab only. When Undo leaves zeroState true, the
-        /// tab counts as unchanged and _wasChanged is cleared; _wasPropertyGridChanged is not
-        /// touched.
+        /// Undo acts on the history of the current tab only. When Undo leaves zeroState true, every
+        /// tab is back to the map as loaded and _wasChanged is cleared; _wasPropertyGridChanged is
+        /// not touched.
         /// </summary>
         private void OnUndoCommand(object obj)
         {
@@ -528,9 +534,8 @@ namespace DalnoVel.ViewModels
                     _wasPropertyGridChanged = false;
                 }
             }
-            // result can only be Cancel after the prompt, so this check only concerns a cancelled
-            // prompt.
-            if ((_wasChanged || !invalidFlag) && result == MessageBoxResult.Cancel)
+            // A cancelled prompt keeps the editor open.
+            if (result == MessageBoxResult.Cancel)
             {            
                         return;
             }
@@ -541,16 +546,17 @@ namespace DalnoVel.ViewModels
 
         /// <summary>
         /// Apply always runs first, so _mapData holds the grid values. Under a demo license the
-        /// data stays applied in memory, but nothing is written.
+        /// data stays applied in memory, but nothing is written. A failed save is reported.
         /// </summary>
         private void Save()
         {
             Apply();
             if (!_nativeMap.IsDemoLicense())
             {
-                _nativeMap?.SaveMap(_mapData, _type, ref _changedParametersList);
-                _wasChanged = false;
-                _wasPropertyGridChanged = false;
+                if (!_nativeMap.SaveMap(_mapData, _type, ref _changedParametersList))
+                {
+                    Utils.Utils.ShowError((String)(Application.Current.Resources["SaveFailed"]), true, MessageBoxImage.Hand);
+                }
             }
             else
             {
@@ -560,14 +566,15 @@ namespace DalnoVel.ViewModels
 
         /// <summary>
         /// The changed parameter names are collected before the grid values are copied into
-        /// _mapData, and Config.Update runs after that copy. _wasSaved is set here although nothing
-        /// is written to disk.
+        /// _mapData, and Config.Update runs after that copy; a map type with no configuration
+        /// (see InitConfig) has only its grid values applied. _wasSaved is set here although
+        /// nothing is written to disk.
         /// </summary>
         public void Apply()
         {
             _undoRedoManager.GetChangedParameters(ref _changedParametersList);
             UpdateAxisData();
-            Config.Update(_mapData);
+            Config?.Update(_mapData);
             _wasChanged = false;
             _wasPropertyGridChanged = false;
             _wasSaved = true;
@@ -1105,11 +1112,11 @@ namespace DalnoVel.ViewModels
                 {
                     case RightMenuOperation.Add:
                     case RightMenuOperation.AddReverse:
-                        result_[i] = curValues_[i] + float.Parse(newValues_[i], NumberStyles.AllowLeadingSign | NumberStyles.AllowDecimalPoint, CultureInfo.CurrentCulture);
+                        result_[i] = curValues_[i] + double.Parse(newValues_[i], NumberStyles.AllowLeadingSign | NumberStyles.AllowDecimalPoint, CultureInfo.CurrentCulture);
                         break;
                     case RightMenuOperation.Replace:
                     case RightMenuOperation.ReplaceReverse:
-                        result_[i] = float.Parse(newValues_[i], NumberStyles.AllowLeadingSign | NumberStyles.AllowDecimalPoint, CultureInfo.CurrentCulture);
+                        result_[i] = double.Parse(newValues_[i], NumberStyles.AllowLeadingSign | NumberStyles.AllowDecimalPoint, CultureInfo.CurrentCulture);
                         break;
                     case RightMenuOperation.ReverseSign:
                         result_[i] = (-curValues_[i]);
@@ -1349,6 +1356,7 @@ namespace DalnoVel.ViewModels
             var maxData = Math.Max(_mapData.axisOperation[0].dataItem.Count,
                                    Math.Max(_mapData.axisOperation[6].dataItem.Count,
                                             _mapData.axisOperation[12].dataItem.Count));
+            _dualRows.Clear();
 
             for (int i = 0; i < maxData; i++)
             {
@@ -1377,6 +1385,7 @@ namespace DalnoVel.ViewModels
                 if (!empty)
                 {
                     DData.Add(item);
+                    _dualRows.Add(i);
                 }
             }
             OnPropertyChanged("DData");
@@ -1392,6 +1401,7 @@ namespace DalnoVel.ViewModels
                                     Math.Max(_mapData.bandingRP.Count,
                                              Math.Max(_mapData.bandingRN.Count,
                                                       _mapData.bandingY.Count)));
+            _armRows.Clear();
 
             for (int i = (0); i < _maxData; i++)
             {
@@ -1414,6 +1424,7 @@ namespace DalnoVel.ViewModels
                 if (!empty)
                 {
                     AData.Add(item);
+                    _armRows.Add(i);
                 }
             }
             OnPropertyChanged("AData");
@@ -1582,7 +1593,7 @@ namespace DalnoVel.ViewModels
         }
 
         /// <summary>
-        /// Row i of DData is written to item i of operations 18 to 23.
+        /// Row i of DData is written to the item of operations 18 to 23 it was read from.
         /// </summary>
         private void UpdateDualData()
         {
@@ -1591,30 +1602,30 @@ namespace DalnoVel.ViewModels
             for (int i = 0; i < DData.Count; i++)
             {
                 _mapData.axisOperation[aa]
-                    .dataItem[i].deviation[0] = double.Parse(DData[i].LNX, NumberStyles.AllowLeadingSign | NumberStyles.AllowDecimalPoint, CultureInfo.CurrentCulture);
+                    .dataItem[_dualRows[i]].deviation[0] = double.Parse(DData[i].LNX, NumberStyles.AllowLeadingSign | NumberStyles.AllowDecimalPoint, CultureInfo.CurrentCulture);
                 _mapData.axisOperation[bb]
-                    .dataItem[i].deviation[0] = double.Parse(DData[i].LNY, NumberStyles.AllowLeadingSign | NumberStyles.AllowDecimalPoint, CultureInfo.CurrentCulture);
+                    .dataItem[_dualRows[i]].deviation[0] = double.Parse(DData[i].LNY, NumberStyles.AllowLeadingSign | NumberStyles.AllowDecimalPoint, CultureInfo.CurrentCulture);
                 _mapData.axisOperation[cc]
-                    .dataItem[i].deviation[0] = double.Parse(DData[i].LNZ, NumberStyles.AllowLeadingSign | NumberStyles.AllowDecimalPoint, CultureInfo.CurrentCulture);
+                    .dataItem[_dualRows[i]].deviation[0] = double.Parse(DData[i].LNZ, NumberStyles.AllowLeadingSign | NumberStyles.AllowDecimalPoint, CultureInfo.CurrentCulture);
                 _mapData.axisOperation[dd]
-                    .dataItem[i].deviation[0] = double.Parse(DData[i].RNX, NumberStyles.AllowLeadingSign | NumberStyles.AllowDecimalPoint, CultureInfo.CurrentCulture);
+                    .dataItem[_dualRows[i]].deviation[0] = double.Parse(DData[i].RNX, NumberStyles.AllowLeadingSign | NumberStyles.AllowDecimalPoint, CultureInfo.CurrentCulture);
                 _mapData.axisOperation[ee]
-                    .dataItem[i].deviation[0] = double.Parse(DData[i].RNY, NumberStyles.AllowLeadingSign | NumberStyles.AllowDecimalPoint, CultureInfo.CurrentCulture);
+                    .dataItem[_dualRows[i]].deviation[0] = double.Parse(DData[i].RNY, NumberStyles.AllowLeadingSign | NumberStyles.AllowDecimalPoint, CultureInfo.CurrentCulture);
                 _mapData.axisOperation[ff]
-                    .dataItem[i].deviation[0] = double.Parse(DData[i].RNZ, NumberStyles.AllowLeadingSign | NumberStyles.AllowDecimalPoint, CultureInfo.CurrentCulture);               
+                    .dataItem[_dualRows[i]].deviation[0] = double.Parse(DData[i].RNZ, NumberStyles.AllowLeadingSign | NumberStyles.AllowDecimalPoint, CultureInfo.CurrentCulture);               
             }
         }
 
         /// <summary>
-        /// Row i of AData is written to index i of the three banding lists.
+        /// Row i of AData is written to the index of the three banding lists it was read from.
         /// </summary>
         private void UpdateArmData()
         {
             for (int i = 0; i < AData.Count; i++)
             {
-                _mapData.bandingRN[i] = double.Parse(AData[i].RN, NumberStyles.AllowLeadingSign | NumberStyles.AllowDecimalPoint, CultureInfo.CurrentCulture);
-                _mapData.bandingRP[i] = double.Parse(AData[i].RP, NumberStyles.AllowLeadingSign | NumberStyles.AllowDecimalPoint, CultureInfo.CurrentCulture);
-                _mapData.bandingY[i] = double.Parse(AData[i].Y, NumberStyles.AllowLeadingSign | NumberStyles.AllowDecimalPoint, CultureInfo.CurrentCulture);
+                _mapData.bandingRN[_armRows[i]] = double.Parse(AData[i].RN, NumberStyles.AllowLeadingSign | NumberStyles.AllowDecimalPoint, CultureInfo.CurrentCulture);
+                _mapData.bandingRP[_armRows[i]] = double.Parse(AData[i].RP, NumberStyles.AllowLeadingSign | NumberStyles.AllowDecimalPoint, CultureInfo.CurrentCulture);
+                _mapData.bandingY[_armRows[i]] = double.Parse(AData[i].Y, NumberStyles.AllowLeadingSign | NumberStyles.AllowDecimalPoint, CultureInfo.CurrentCulture);
             }
         }
 
@@ -1650,17 +1661,26 @@ namespace DalnoVel.ViewModels
             DData.Clear();
             InitConfig(_type, _nativeMap, NewModel);
             LoadMap(_type, _nativeMap);
+            // As in the constructor, refilling the collections is no change.
+            _wasChanged = false;
         }
 
         /// <summary>
-        /// Writes _mapData in the NewType format to NewName. A separate list is passed, so
-        /// _changedParametersList is not altered.
+        /// Applies the grid values, then writes _mapData in the NewType format to NewName. A
+        /// separate list is passed, so _changedParametersList is not altered. A failed conversion
+        /// keeps the map's path and clears NewName, so the editor stays on its map.
         /// </summary>
         public bool Convert()
         {
+            Apply();
+            var path = _nativeMap.FullPath;
             _nativeMap.FullPath = NewName;
             var changedParametersList = new List<string>();
-            return _nativeMap.SaveMap(_mapData, NewType, ref changedParametersList);            
+            if (_nativeMap.SaveMap(_mapData, NewType, ref changedParametersList))
+                return true;
+            _nativeMap.FullPath = path;
+            NewName = null;
+            return false;
         }
 
         /// <summary>

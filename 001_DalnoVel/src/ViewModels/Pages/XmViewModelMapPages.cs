@@ -299,8 +299,9 @@ namespace DalnoVel.ViewModels.Pages
             double ySize = (md.YEnd - md.YStart) / md.YStep;
             double zSize = (md.ZEnd - md.ZStart) / md.ZStep;
             int size = (int)Math.Min(xSize, Math.Min(ySize, zSize));
-            // All 24 slots get an empty list first, but only slots 0, 6 and 12 are filled below,
-            // with X, Y and Z.
+            // All 24 slots get an empty list first; the six operations of each axis (X 0-5, Y 6-11,
+            // Z 12-17) are filled below with its positions, so every column of the editor has
+            // cells to keep what is typed into it.
             _edMap.axisOperation = new MeasurementMachineData[24];
             for (int i = 0; i < _edMap.axisOperation.Length; i++)
             {
@@ -309,17 +310,20 @@ namespace DalnoVel.ViewModels.Pages
             }
             for (int i = 0; i < size; i++)
             {
-                MeasurementAxisData x = new MeasurementAxisData();
-                // Positions run from the start value upward and stop before the end, because size
-                // is truncated. With start 0, step 10 and size 3, X gets 0, 10 and 20.
-                x.position = md.StartX + md.StepX * i;
-                _edMap.axisOperation[0].dataItem.Add(x);
-                MeasurementAxisData y = new MeasurementAxisData();
-                y.position = md.YStart + md.YStep * i;
-                _edMap.axisOperation[6].dataItem.Add(y);
-                MeasurementAxisData z = new MeasurementAxisData();
-                z.position = md.ZStart + md.ZStep * i;
-                _edMap.axisOperation[12].dataItem.Add(z);
+                for (int j = 0; j < 6; j++)
+                {
+                    MeasurementAxisData x = new MeasurementAxisData();
+                    // Positions run from the start value upward and stop before the end, because
+                    // size is truncated. With start 0, step 10 and size 3, X gets 0, 10 and 20.
+                    x.position = md.StartX + md.StepX * i;
+                    _edMap.axisOperation[j].dataItem.Add(x);
+                    MeasurementAxisData y = new MeasurementAxisData();
+                    y.position = md.YStart + md.YStep * i;
+                    _edMap.axisOperation[6 + j].dataItem.Add(y);
+                    MeasurementAxisData z = new MeasurementAxisData();
+                    z.position = md.ZStart + md.ZStep * i;
+                    _edMap.axisOperation[12 + j].dataItem.Add(z);
+                }
             }
             // The temporary path takes the extension of the selected type and is set before
             // SaveMap, so the save goes to that path.

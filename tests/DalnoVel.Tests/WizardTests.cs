@@ -2,7 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Runtime.CompilerServices;
+using System.Reflection;
 using DalnoVel.Utils;
+using DalnoVel.ViewModels;
+using DalnoVel.ViewModels.Pages;
 using DalnoVel.ViewModels.Pages.Base;
 using DalnoVelWrapper;
 using Xunit;
@@ -134,6 +137,23 @@ namespace DalnoVel.Tests
             Page.Data = new EditorMapFile { machineNum = "OLD" };
             Assert.True(_page.Convert());
             Assert.Equal("Z-3", Page.Data.machineNum);
+        }
+
+        [Fact]
+        public void CreateMap_FromRanges_SavesAMapWhoseAxesHoldEveryColumn()
+        {
+            // The page's OpenEditorCommand builds the map this way before the editor reads it.
+            var page = (XmViewModelCreateMapPage)RuntimeHelpers.GetUninitializedObject(typeof(XmViewModelCreateMapPage));
+            page.SelectedType = ControllerType.Renishaw;
+            Page.Data = new EditorMapFile { machineNum = "OLD" };
+            var ranges = new MapInitData { StartX = 0, StepX = 10, EndX = 30, YStart = 0, YStep = 5, YEnd = 20, ZStart = -10, ZStep = 10, ZEnd = 20 };
+            typeof(XmViewModelCreateMapPage).GetMethod("CreateMap", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(page, new object[] { ranges });
+
+            Assert.Null(Page.Data);
+            var map = Page.Native.ReadMapfile(ControllerType.Renishaw);
+            Assert.True(map.readingSucceed);
+            Assert.Equal(new[] { 0.0, 5.0, 10.0 }, map.axisOperation[10].dataItem.ConvertAll(p => p.position));
+            Assert.Equal(10.0, map.axisOperation[17].dataItem[2].position);
         }
     }
 }

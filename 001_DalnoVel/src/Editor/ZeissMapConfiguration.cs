@@ -13,7 +13,7 @@ namespace DalnoVel.Editor
 {
     /// <summary>
     /// Map settings for the Zeiss controller type. The ICustomTypeDescriptor members exist so the
-    /// property grid can be given a filtered property list: for NIKON_MACHINE the Zeiss-only fields
+    /// property grid can be given a filtered property list: for eCtGapsGages the Zeiss-only fields
     /// are hidden, and for every other type the full list is shown.
     /// </summary>
     [CategoryOrderAttribute("Factors", 6)]
@@ -266,14 +266,14 @@ namespace DalnoVel.Editor
 
         #region Constructor
         /// <summary>
-        /// These names are removed from the grid only for NIKON_MACHINE. The list also hides fX,
+        /// These names are removed from the grid only for eCtGapsGages. The list also hides fX,
         /// fY, fZ and the SquareXY/YZ/ZX fields declared on the base.
         /// </summary>
         private string[] _excludeBrowsableProperties = new string[] { "fX","fY","fZ","SquareXY","SquareYZ","SquareZX","SquareXY1","SquareYZ1","SquareZX1",
                                                                       "LXX","LXY","LXZ","RXX","RXY","RXZ","LYX","LYY","LYZ","RYX","RYY","RYZ","LZX","LZY",
                                                                       "LZZ","RZX","RZY","RZZ"};
         /// <summary>
-        /// Events whose names appear here are dropped from the event list only for NIKON_MACHINE.
+        /// Events whose names appear here are dropped from the event list only for eCtGapsGages.
         /// </summary>
         private string[] _excludeBrowsableEvents = new string[] { "AutoSizeChanged", "AutoValidateChanged",
                                                                   "BindingContextChanged", "CausesValidationChanged",
@@ -370,7 +370,7 @@ namespace DalnoVel.Editor
         }
         private PropertyDescriptorCollection FilterProperties(PropertyDescriptorCollection originalCollection)
         {
-            // Only NIKON_MACHINE is filtered. Any other controller type gets the original
+            // Only eCtGapsGages is filtered. Any other controller type gets the original
             // collection back unchanged.
             if (_type == ControllerType.eCtGapsGages)
             {

@@ -11,7 +11,7 @@ using DalnoVel.ViewModels.Pages.Base;
 namespace DalnoVel.ViewModels.Pages
 {
     /// <summary>
-    /// Wizard page for picking the controller model. The same four choices stand for Mitsubishi
+    /// Wizard page for picking the controller model. The same four choices stand for Mitutoyo
     /// models or for B&amp;S/Dea models, depending on MapType.
     /// </summary>
     class XmViewModelSelectMapTypePage : XmViewModelPageBase
@@ -201,7 +201,7 @@ namespace DalnoVel.ViewModels.Pages
         }
         private void SetNextPage()
         {
-            // Mitsubishi always goes to ConnectPage. Other types skip the connection type page
+            // Mitutoyo always goes to ConnectPage. Other types skip the connection type page
             // when connection details are already known. In the Update scenario NextPage keeps its
             // earlier value.
             if (ActiveScenario == Scenario.Undefined || ActiveScenario == Scenario.OpenLocal)
@@ -240,7 +240,7 @@ namespace DalnoVel.ViewModels.Pages
         private void UpdateModel()
         {
             // RButton1 is also true for Undefined, so leaving without a choice stores the first
-            // option. For example, with Mitsubishi and nothing picked, the model becomes CMMC.
+            // option. For example, with Mitutoyo and nothing picked, the model becomes CMMC.
             controllerModel = RButton1 ? (MapType == DalnoVelWrapper.ControllerType.Mitutoyo ? ControllerModel.CMMC : ControllerModel.BS_B3C_FB2) : controllerModel;
             
 
@@ -248,7 +248,7 @@ namespace DalnoVel.ViewModels.Pages
             {
                 Model = controllerModel;
 
-                // MapType follows the chosen model's family. Mitsubishi models leave MapType
+                // MapType follows the chosen model's family. Mitutoyo models leave MapType
                 // unchanged.
                 if (controllerModel == ControllerModel.BS_B3C_FB2 || controllerModel == ControllerModel.BS_DC_FDC)
                 {

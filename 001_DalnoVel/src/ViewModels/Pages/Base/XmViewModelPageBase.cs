@@ -488,9 +488,10 @@ namespace DalnoVel.ViewModels.Pages.Base
         protected bool ConvertMap()
         {
             var mapData = _mapInstance.ReadMapfile(MapType);
-            if (mapData != null && mapData.readingSucceed)
-                _mapData = mapData;
-            return mapData != null && mapData.readingSucceed;
+            if (mapData == null || !mapData.readingSucceed)
+                return false;
+            _mapData = mapData;
+            return true;
         }
 
         protected bool GetDownloadedMap()

@@ -185,11 +185,6 @@ namespace Core
 
 		private string ControllerFolder(E_MapType type, EXpertConnectionType connection)
 		{
-			if (connection == EXpertConnectionType.NOT_INIT)
-			{
-				Fail("No connection to the controller is set.");
-				return null;
-			}
 			Settings s = settings;
 			string address = connection == EXpertConnectionType.Rs232 ? s.comPort
 				: type == E_MapType.EZeissCAA ? s.serviceIpAddressForCaa

@@ -13,7 +13,8 @@
 // Fields of other types are not kept. A file map keeps the extension of its type; a folder map
 // holds one such file, map.txt. Reading fills the sizes the program relies on: 24 operations,
 // 18 factor rows of 2, 3 squareness values, 3x4 Mitutoyo parameters, 4 kinematics parameters,
-// 3 origin values, a map header, the arm lists, and a deviation in every point.
+// 3 origin values, a map header, the arm lists, a deviation in every point, and an empty text
+// for every text field the file does not hold.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -192,6 +193,8 @@ namespace Core
 			map.bandingRN = map.bandingRN ?? new List<double>();
 			map.bandingRP = map.bandingRP ?? new List<double>();
 			map.bandingY = map.bandingY ?? new List<double>();
+			foreach (FieldInfo field in Fields.Where(f => f.FieldType == typeof(string) && f.GetValue(map) == null))
+				field.SetValue(map, string.Empty);
 		}
 
 		private static bool IsSimple(Type type)

@@ -33,10 +33,10 @@ namespace DalnoVel.Tests
         }
 
         /// <summary>A map saved and read back through the wrapper, as the editor gets it.</summary>
-        private EditorMapFile Read(ControllerType type)
+        private EditorMapFile Read(ControllerType type, string machineType = "LK-G90")
         {
             var map = MapTests.Sample("M-9");
-            map.nikonMachineType = "LK-G90";
+            map.nikonMachineType = machineType;
             map.dongle = 0x1A2B;
             map.machineOrigin = new List<double> { 1.5, 2.5, 3.5 };
             map.deaMapHeader = new List<string> { "CRYSTA" };
@@ -97,6 +97,18 @@ namespace DalnoVel.Tests
         }
 
         [Fact]
+        public void LK_MapSavedWithoutAMachineType_ShowsItEmpty_AndUpdates()
+        {
+            var map = Read(ControllerType.Nikon, null);
+            var config = new LKMapConfiguration();
+            config.Init(map, "map");
+            Assert.Equal("", config.MachineType);
+            config.SquareYZ = "-3.5";
+            config.Update(map);
+            Assert.Equal(-3.5, map.squarness[1]);
+        }
+
+        [Fact]
         public void Mitutoyo_InitShowsFactorsAndKinematics_UpdateWritesTheFactor()
         {
             var map = Read(ControllerType.Mitutoyo);
@@ -121,6 +133,11 @@ namespace DalnoVel.Tests
             config.roll = "-1.5";
             config.Update(map);
             Assert.Equal(-1.5, map.roll);
+            // A small value is shown in exponent form and still read back.
+            map.Tilt = 0.00005;
+            config.Init(map, "map.gecs");
+            config.Update(map);
+            Assert.Equal(0.00005, map.Tilt);
         }
 
         [Fact]

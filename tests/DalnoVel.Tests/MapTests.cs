@@ -170,11 +170,14 @@ namespace DalnoVel.Tests
 
             Assert.True(_map.DownloadFromController(ControllerType.Mitutoyo, ConnectionType.Ftp));
             Assert.Equal("A", _map.ReadMapfile(ControllerType.Mitutoyo).machineNum);
+            // Double LK and Zeiss Y download with no link chosen: the TCP/IP address is taken.
+            File.Delete(_map.FullPath);
+            Assert.True(_map.DownloadFromController(ControllerType.Mitutoyo, ConnectionType.NOT_INIT));
+            Assert.Equal("A", _map.ReadMapfile(ControllerType.Mitutoyo).machineNum);
 
             _map.SetParameters(ConnectionType.Ftp, "cmm-b", "", 0, ControllerType.Mitutoyo, 0);
             Assert.False(_map.DownloadFromController(ControllerType.Mitutoyo, ConnectionType.Ftp));
             Assert.Contains("cmm-b", _map.ErrorMessage);
-            Assert.False(_map.DownloadFromController(ControllerType.Mitutoyo, ConnectionType.NOT_INIT));
         }
 
         [Fact]

@@ -114,6 +114,28 @@ namespace DalnoVel.Tests
         }
 
         [Fact]
+        public void SelectMapType_RememberedConnection_IsHandedToTheWrapper()
+        {
+            // A local B&S map goes on to be sent back; the model is picked on SelectMapType.
+            XmViewModelPageBase.ActiveScenario = Scenario.OpenLocal;
+            XmViewModelPageBase.MapType = ControllerType.EHexagonBSDEA;
+            XmViewModelPageBase.Model = ControllerModel.BS_B3C_FB2;
+            Page.Connection = new ConnectionDetails { Ip = "cmm-7" };
+            IniParser.Save(Utils.Utils.GetSaveDir() + "connections.ini", "HexagonBSDEA", "M-7", _page.Entry());
+            Page.Connection = new ConnectionDetails();
+            Page.Data = new EditorMapFile { machineNum = "M-7" };
+            SaveMap(Path.Combine(_root, "controllers", "cmm-7"), "REMOTE", ControllerType.EHexagonBSDEA);
+
+            var page = (XmViewModelSelectMapTypePage)RuntimeHelpers.GetUninitializedObject(typeof(XmViewModelSelectMapTypePage));
+            typeof(XmViewModelSelectMapTypePage).GetMethod("UpdateModel", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(page, null);
+
+            Assert.Equal(PageIndexes.TransferMapPage, page.NextPage);
+            Page.Native.FullPath = Path.Combine(_root, "down.dat");
+            Assert.True(Page.Native.DownloadFromController(ControllerType.EHexagonBSDEA, Page.Connection.ConType));
+            Assert.Equal("REMOTE", Page.Native.ReadMapfile(ControllerType.EHexagonBSDEA).machineNum);
+        }
+
+        [Fact]
         public void OpenLocalMap_FileOfAFolderType_IsTakenAsChosen_AndItsBackupSaved()
         {
             XmViewModelPageBase.MapType = ControllerType.LkSolberia;

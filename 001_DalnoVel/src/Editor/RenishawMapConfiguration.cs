@@ -91,12 +91,13 @@ namespace DalnoVel.Editor
         protected override void UpdateData(EditorMapFile rmap)
         {
             // Parsing stops at the first failure, and the fields parsed before it stay written.
-            // Only a sign and a decimal point are accepted.
-            rmap.Tilt = double.Parse(tilt, System.Globalization.NumberStyles.AllowLeadingSign | System.Globalization.NumberStyles.AllowDecimalPoint, System.Globalization.CultureInfo.CurrentCulture);
-            rmap.bend2 = double.Parse(bend2, System.Globalization.NumberStyles.AllowLeadingSign | System.Globalization.NumberStyles.AllowDecimalPoint, System.Globalization.CultureInfo.CurrentCulture);
-            rmap.bend3 = double.Parse(bend3, System.Globalization.NumberStyles.AllowLeadingSign | System.Globalization.NumberStyles.AllowDecimalPoint, System.Globalization.CultureInfo.CurrentCulture);
-            rmap.pitch = double.Parse(pitch, System.Globalization.NumberStyles.AllowLeadingSign | System.Globalization.NumberStyles.AllowDecimalPoint, System.Globalization.CultureInfo.CurrentCulture);
-            rmap.roll = double.Parse(roll, System.Globalization.NumberStyles.AllowLeadingSign | System.Globalization.NumberStyles.AllowDecimalPoint, System.Globalization.CultureInfo.CurrentCulture);
+            // A sign, a decimal point and an exponent are accepted, as Init formats small values
+            // as e.g. "5E-05".
+            rmap.Tilt = double.Parse(tilt, System.Globalization.NumberStyles.AllowLeadingSign | System.Globalization.NumberStyles.AllowDecimalPoint | System.Globalization.NumberStyles.AllowExponent, System.Globalization.CultureInfo.CurrentCulture);
+            rmap.bend2 = double.Parse(bend2, System.Globalization.NumberStyles.AllowLeadingSign | System.Globalization.NumberStyles.AllowDecimalPoint | System.Globalization.NumberStyles.AllowExponent, System.Globalization.CultureInfo.CurrentCulture);
+            rmap.bend3 = double.Parse(bend3, System.Globalization.NumberStyles.AllowLeadingSign | System.Globalization.NumberStyles.AllowDecimalPoint | System.Globalization.NumberStyles.AllowExponent, System.Globalization.CultureInfo.CurrentCulture);
+            rmap.pitch = double.Parse(pitch, System.Globalization.NumberStyles.AllowLeadingSign | System.Globalization.NumberStyles.AllowDecimalPoint | System.Globalization.NumberStyles.AllowExponent, System.Globalization.CultureInfo.CurrentCulture);
+            rmap.roll = double.Parse(roll, System.Globalization.NumberStyles.AllowLeadingSign | System.Globalization.NumberStyles.AllowDecimalPoint | System.Globalization.NumberStyles.AllowExponent, System.Globalization.CultureInfo.CurrentCulture);
         }
 
         internal protected override void Init(EditorMapFile rmap, string path)

@@ -168,12 +168,12 @@ namespace DalnoVel.Editor
 
         protected override void UpdateData(DalnoVelWrapper.EditorMapFile wmap)
         {
-            // Only a sign and a decimal point are accepted. Whitespace, group separators and
-            // exponents throw FormatException, and null text throws ArgumentNullException. If Y or
-            // Z fails, X is already written.
-            wmap.xSpherePosition = double.Parse(SpherePositionX,System.Globalization.NumberStyles.AllowLeadingSign | System.Globalization.NumberStyles.AllowDecimalPoint, System.Globalization.CultureInfo.CurrentCulture);
-            wmap.ySpherePosition = double.Parse(SpherePositionY, System.Globalization.NumberStyles.AllowLeadingSign | System.Globalization.NumberStyles.AllowDecimalPoint, System.Globalization.CultureInfo.CurrentCulture);
-            wmap.zSpherePosition = double.Parse(SpherePositionZ, System.Globalization.NumberStyles.AllowLeadingSign | System.Globalization.NumberStyles.AllowDecimalPoint, System.Globalization.CultureInfo.CurrentCulture);
+            // A sign, a decimal point and an exponent (Init gives e.g. "5E-05") are accepted.
+            // Whitespace and group separators throw FormatException, and null text throws
+            // ArgumentNullException. If Y or Z fails, X is already written.
+            wmap.xSpherePosition = double.Parse(SpherePositionX,System.Globalization.NumberStyles.AllowLeadingSign | System.Globalization.NumberStyles.AllowDecimalPoint | System.Globalization.NumberStyles.AllowExponent, System.Globalization.CultureInfo.CurrentCulture);
+            wmap.ySpherePosition = double.Parse(SpherePositionY, System.Globalization.NumberStyles.AllowLeadingSign | System.Globalization.NumberStyles.AllowDecimalPoint | System.Globalization.NumberStyles.AllowExponent, System.Globalization.CultureInfo.CurrentCulture);
+            wmap.zSpherePosition = double.Parse(SpherePositionZ, System.Globalization.NumberStyles.AllowLeadingSign | System.Globalization.NumberStyles.AllowDecimalPoint | System.Globalization.NumberStyles.AllowExponent, System.Globalization.CultureInfo.CurrentCulture);
             // The activation is edited in the grid too.
             wmap.mapActivate = FileActivation;
         }

@@ -258,7 +258,9 @@ namespace DalnoVel.ViewModels.Pages
                 {
                     MapType = DalnoVelWrapper.ControllerType.EHexagonBSDEA;
                 }
-                RestoreConnectionDetails();
+                // A remembered connection skips the connection type page, so it is handed on here.
+                if (RestoreConnectionDetails())
+                    SetParameters(_connectionDetails.ConType, _connectionDetails.Ip, _connectionDetails.Port, _connectionDetails.Bps);
                 XmLogger.Logger.Debug("Controller model: " + controllerModel + "Map type: " + MapType);
                 // MapType may have just changed, and both the visibility and the next page depend
                 // on it.

@@ -20,7 +20,7 @@ namespace DalnoVel.ViewModels
     /// </summary>
     public class XmViewModelWizardMain : INotifyPropertyChanged
     {
-        private readonly Dictionary<PageIndexes, XmViewModelPageBase> _pages;
+        private Dictionary<PageIndexes, XmViewModelPageBase> _pages;
         private readonly Stack<PageIndexes> _history = new Stack<PageIndexes>();
         // Held here, because the mediator keeps its callbacks weakly.
         private readonly Action<object> _goBack;
@@ -30,8 +30,23 @@ namespace DalnoVel.ViewModels
 
         public XmViewModelWizardMain()
         {
+            _pages = CreatePages();
+            _goBack = obj => MoveToPreviousPage();
+            Mediator.Instance.Register(_goBack, ViewModelMessages.GoBack);
+
+            // Without a licence the wizard starts at the License page.
+            int options = 0;
+            string error = null;
+            MoveTo(XmViewModelPageBase.HasLic(ref options, ref error) ? PageIndexes.LoginIndex : PageIndexes.LicensePageIndex);
+        }
+
+        /// <summary>
+        /// One page a PageIndexes value; the two Configuration steps share one page.
+        /// </summary>
+        private static Dictionary<PageIndexes, XmViewModelPageBase> CreatePages()
+        {
             var configuration = new XmViewModelConfigurationPage();
-            _pages = new Dictionary<PageIndexes, XmViewModelPageBase>
+            return new Dictionary<PageIndexes, XmViewModelPageBase>
             {
                 { PageIndexes.WelcomePageIndex, new XmViewModelWelcomePage() },
                 { PageIndexes.SelectMapPageIndex, new XmViewModelSelectMapPage() },
@@ -53,13 +68,6 @@ namespace DalnoVel.ViewModels
                 { PageIndexes.LoginIndex, new XmViewModelLoginPage() },
                 { PageIndexes.LicensePageIndex, new XmViewModelLicensePage() }
             };
-            _goBack = obj => MoveToPreviousPage();
-            Mediator.Instance.Register(_goBack, ViewModelMessages.GoBack);
-
-            // Without a licence the wizard starts at the License page.
-            int options = 0;
-            string error = null;
-            MoveTo(XmViewModelPageBase.HasLic(ref options, ref error) ? PageIndexes.LoginIndex : PageIndexes.LicensePageIndex);
         }
 
         public XmViewModelPageBase CurrentPage
@@ -124,6 +132,9 @@ namespace DalnoVel.ViewModels
 
         private void StartScenario(object scenario)
         {
+            // Each scenario begins as a fresh run: new pages, and nothing the last one shared.
+            XmViewModelPageBase.ClearSharedState();
+            _pages = CreatePages();
             var convert = (string)scenario == "Convert";
             XmViewModelPageBase.ActiveScenario = convert ? Scenario.Update : (Scenario)Enum.Parse(typeof(Scenario), (string)scenario);
             _history.Push(_currentIndex);

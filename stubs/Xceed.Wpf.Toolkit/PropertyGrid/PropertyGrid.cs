@@ -23,7 +23,7 @@ namespace Xceed.Wpf.Toolkit.PropertyGrid
         /// </summary>
         public static readonly DependencyProperty SelectedObjectProperty = DependencyProperty.Register(
             nameof(SelectedObject), typeof(object), typeof(PropertyGrid),
-            new FrameworkPropertyMetadata(null, (d, e) => ((PropertyGrid)d).Rebuild()));
+            new FrameworkPropertyMetadata(null, (d, e) => d.Dispatcher.BeginInvoke(new Action(((PropertyGrid)d).Rebuild))));
 
         /// <summary>
         /// Identifies the <see cref="PropertyValueChanged"/> routed event.
@@ -84,7 +84,8 @@ namespace Xceed.Wpf.Toolkit.PropertyGrid
         }
 
         /// <summary>
-        /// The object whose properties are listed. Setting it makes the items anew.
+        /// The object whose properties are listed. Setting it makes the items anew once the current
+        /// UI work is done, so they show the values the object holds by then.
         /// </summary>
         public object SelectedObject
         {

@@ -499,11 +499,11 @@ namespace DalnoVel.ViewModels.Pages
                     }
                 }
 
+                _type = StatusType.RetrievedMap;
+                _operation = DownloadMapFromController;
                 UpdateSettings("AttemptRetrieve", "RetrievingSuccessTitle", "RetrievingFailureTitle", "MapLocationFinal",
                                 "Next", "Prev");
                 NextPage = Globals.PageIndexes.CalibTypePageIndex;
-                _type = StatusType.RetrievedMap;
-                _operation = DownloadMapFromController;
                 Progress = 30;
             }
             else if ((PreviousPage == Globals.PageIndexes.SendBackTypePageIndex || PreviousPage == Globals.PageIndexes.ConnTypePageIndex)
@@ -512,21 +512,21 @@ namespace DalnoVel.ViewModels.Pages
                 string success = (ActiveScenario == Globals.Scenario.LkSolberia) ? "SendBackSuccessSolberia" : "SendBackSuccess";
                 // Under a demo license a send failure shows its own resource text.
                 string failure = IsDemoLicense() ? "DemoLicenseSendToController" : "SendBackFailure";
+                _type = StatusType.SendMap;
+                _operation = SendMapToController;
                 UpdateSettings("AttemptSend", success, failure, "",
                                 "Next", "Prev");
                 NextPage = Globals.PageIndexes.LastIndex;
-                _type = StatusType.SendMap;
-                _operation = SendMapToController;
                 Progress = 100;
             }
             else if (PreviousPage == Globals.PageIndexes.ConvertMapPageIndex)
             {
+                _type = StatusType.ConvertMap;
+                _operation = ConvertMap;
                 UpdateSettings("AttemptConvert", "ConvertSuccess", "ConvertFailure", "",
                                 "Next", "Prev");
                 NextPage = Globals.PageIndexes.WelcomePageIndex;
-                _type = StatusType.ConvertMap;
                 Progress = 100;
-                _operation = ConvertMap;
             }
 
             XmLogger.Logger.Debug("Configuration page: " + _type.ToString());

@@ -170,6 +170,22 @@ namespace DalnoVel.ViewModels.Pages.Base
         protected static Map _mapInstance = new Map();
         protected static EditorMapFile _mapData;
 
+        /// <summary>
+        /// Sets what the pages share back to its state at the program's start.
+        /// </summary>
+        internal static void ClearSharedState()
+        {
+            _mapInstance.FullPath = string.Empty;
+            _mapData = null;
+            _connectionDetails = new Commands.Globals.ConnectionDetails();
+            MapType = ControllerType.Undefined;
+            Model = ControllerModel.Undefined;
+            ActiveScenario = Scenario.Undefined;
+            m_changedParametersList.Clear();
+            m_editorChanged = false;
+            m_mapSaved = false;
+        }
+
         protected string licenseMsg;
         protected int licenseOption;
 

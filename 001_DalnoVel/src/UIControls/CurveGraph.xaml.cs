@@ -160,12 +160,13 @@ namespace DalnoVel.UIControls
                     var y = m_isScaleNeeded ? request.YData[i] * 1000 : request.YData[i];
                     y -= _minYDataValue;
 
+                    // The shifted value runs from 0 to yRange, so it is clipped to that range.
                     if (DataClipping)
                     {
-                        if (y > _maxYDataValue)
-                            y = _maxYDataValue;
-                        if (y < _minYDataValue)
-                            y = _minYDataValue;
+                        if (y > yRange)
+                            y = yRange;
+                        if (y < 0)
+                            y = 0;
                     }
 
                     // Y grows downward in WPF, so y is inverted: y = 0 lands at SPACE +
@@ -251,7 +252,7 @@ namespace DalnoVel.UIControls
                 label.FontSize = 12;
                 // WinForms TextRenderer measures the string so the label can end at the first
                 // point's X; when reversed it starts 5 px to the right of it instead.
-                System.Drawing.Font font = new System.Drawing.Font("Arial", 12); //size 12 font
+                using System.Drawing.Font font = new System.Drawing.Font("Arial", 12); //size 12 font
                 var textSize = TextRenderer.MeasureText(label.Text, font);
                 Canvas.SetLeft(label, revertXOrient ? points[0].X + 5 : points[0].X - textSize.Width);
                 Canvas.SetTop(label, _valueStep == 0
@@ -276,21 +277,22 @@ namespace DalnoVel.UIControls
             xMaxValue = Math.Ceiling(xMaxValue); //nearest higher integer
 
             double length = Math.Abs(points[points.Count() - 1].X - points[0].X);
-            // This overwrites the vertical grid step with the horizontal one; ConvertToGraphData
-            // sets it again on each redraw.
-            _graphStep = Math.Floor(length / steps);
+            // The horizontal step has its own variable, so the vertical grid step stays for the
+            // next curve.
+            double xGraphStep = Math.Floor(length / steps);
 
-            //Start position of X axis depends on XAxis orientation
+            //Start position of X axis depends on XAxis orientation; the lines start where the
+            //labels do, at the first data point.
             double startX = revertXOrient
-                                ? firstControlPoints[firstControlPoints.Length - 1].X
-                                : firstControlPoints[0].X;
+                                ? points[points.Count() - 1].X
+                                : points[0].X;
 
             for (int i = 0; i <= steps; i++)
             {
                 Line linesX = new Line();
                 linesX.Stroke = Brushes.LightSteelBlue;
-                linesX.X1 = startX + _graphStep * i;
-                linesX.X2 = startX + _graphStep * i;
+                linesX.X1 = startX + xGraphStep * i;
+                linesX.X2 = startX + xGraphStep * i;
                 linesX.Y1 = SPACE;
                 linesX.Y2 = windowsHeight;
                 linesX.StrokeThickness = 1;
@@ -303,13 +305,13 @@ namespace DalnoVel.UIControls
                 label.Foreground = new SolidColorBrush(Colors.Black);
                 label.FontFamily = new FontFamily("Arial");
                 label.FontSize = 12;
-                System.Drawing.Font font = new System.Drawing.Font("Arial", 12); //size 12 font
+                using System.Drawing.Font font = new System.Drawing.Font("Arial", 12); //size 12 font
                 var textSize = TextRenderer.MeasureText(label.Text, font);
                 var index = xStep;
                 var startPosition = (revertXOrient ? points[points.Count() - 1].X : points[0].X);
                 var xValue = (i < steps
-                                  ? startPosition + _graphStep * i - textSize.Width / 2
-                                  : startPosition + _graphStep * (i - 1) + _graphStep - textSize.Width / 2
+                                  ? startPosition + xGraphStep * i - textSize.Width / 2
+                                  : startPosition + xGraphStep * (i - 1) + xGraphStep - textSize.Width / 2
                               );
                 Canvas.SetLeft(label, xValue);
 
@@ -541,6 +543,7 @@ namespace DalnoVel.UIControls
 
         private void DrawLegends()
         {
+            int row = 0;
             foreach (var curve in _graphData)
             {
                 StackPanel sp = new StackPanel();
@@ -557,6 +560,10 @@ namespace DalnoVel.UIControls
                 TextBlock label = new TextBlock();
                 label.Text = curve.Legend;
                 sp.Children.Add(label);
+                // One legend row per curve, at the top left of the chart.
+                Canvas.SetLeft(sp, SPACE);
+                Canvas.SetTop(sp, SPACE + 16 * row++);
+                borderChart.Children.Add(sp);
             }
         }
         #endregion

@@ -1353,9 +1353,10 @@ namespace DalnoVel.ViewModels
         {
             const int aa = 18, bb = 19, cc = 20, dd = 21, ee = 22, ff = 23;
 
-            var maxData = Math.Max(_mapData.axisOperation[0].dataItem.Count,
+            var maxData = Math.Max(_mapData.axisOperation[aa].dataItem.Count,
+                          Math.Max(_mapData.axisOperation[0].dataItem.Count,
                                    Math.Max(_mapData.axisOperation[6].dataItem.Count,
-                                            _mapData.axisOperation[12].dataItem.Count));
+                                            _mapData.axisOperation[12].dataItem.Count)));
             _dualRows.Clear();
 
             for (int i = 0; i < maxData; i++)
@@ -1393,7 +1394,8 @@ namespace DalnoVel.ViewModels
 
         /// <summary>
         /// Rows with RN, RP and Y all below TOLERANCE are dropped, with no first-row exception
-        /// here. Positions come from operation 10.
+        /// here. Positions come from operation 10. A banding list shorter than the row count
+        /// reads 0 past its end.
         /// </summary>
         private void FillArmData()
         {
@@ -1412,9 +1414,9 @@ namespace DalnoVel.ViewModels
                     item.Axis = _mapData.axisOperation[10].dataItem[i].position;                    
                 }
 
-                item.RN = _mapData.bandingRN[i].ToString("f10");
-                item.RP = _mapData.bandingRP[i].ToString("f10");
-                item.Y=   _mapData.bandingY[i].ToString("f10");
+                item.RN = (i < _mapData.bandingRN.Count ? _mapData.bandingRN[i] : 0).ToString("f10");
+                item.RP = (i < _mapData.bandingRP.Count ? _mapData.bandingRP[i] : 0).ToString("f10");
+                item.Y=   (i < _mapData.bandingY.Count ? _mapData.bandingY[i] : 0).ToString("f10");
 
                 Boolean empty = (Math.Abs(double.Parse(item.RN, NumberStyles.AllowLeadingSign | NumberStyles.AllowDecimalPoint, CultureInfo.CurrentCulture))) < TOLERANCE &&
                                 (Math.Abs(double.Parse(item.RP, NumberStyles.AllowLeadingSign | NumberStyles.AllowDecimalPoint, CultureInfo.CurrentCulture))) < TOLERANCE &&
@@ -1617,15 +1619,19 @@ namespace DalnoVel.ViewModels
         }
 
         /// <summary>
-        /// Row i of AData is written to the index of the three banding lists it was read from.
+        /// Row i of AData is written to the index of the three banding lists it was read from; a
+        /// list that ends before that index is not written, as in UPDATE_DATA_VALUE.
         /// </summary>
         private void UpdateArmData()
         {
             for (int i = 0; i < AData.Count; i++)
             {
-                _mapData.bandingRN[_armRows[i]] = double.Parse(AData[i].RN, NumberStyles.AllowLeadingSign | NumberStyles.AllowDecimalPoint, CultureInfo.CurrentCulture);
-                _mapData.bandingRP[_armRows[i]] = double.Parse(AData[i].RP, NumberStyles.AllowLeadingSign | NumberStyles.AllowDecimalPoint, CultureInfo.CurrentCulture);
-                _mapData.bandingY[_armRows[i]] = double.Parse(AData[i].Y, NumberStyles.AllowLeadingSign | NumberStyles.AllowDecimalPoint, CultureInfo.CurrentCulture);
+                if (_armRows[i] < _mapData.bandingRN.Count)
+                    _mapData.bandingRN[_armRows[i]] = double.Parse(AData[i].RN, NumberStyles.AllowLeadingSign | NumberStyles.AllowDecimalPoint, CultureInfo.CurrentCulture);
+                if (_armRows[i] < _mapData.bandingRP.Count)
+                    _mapData.bandingRP[_armRows[i]] = double.Parse(AData[i].RP, NumberStyles.AllowLeadingSign | NumberStyles.AllowDecimalPoint, CultureInfo.CurrentCulture);
+                if (_armRows[i] < _mapData.bandingY.Count)
+                    _mapData.bandingY[_armRows[i]] = double.Parse(AData[i].Y, NumberStyles.AllowLeadingSign | NumberStyles.AllowDecimalPoint, CultureInfo.CurrentCulture);
             }
         }
 

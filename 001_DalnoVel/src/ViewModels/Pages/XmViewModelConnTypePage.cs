@@ -187,7 +187,8 @@ namespace DalnoVel.ViewModels.Pages
         public override bool AskForSave()
         {
 
-            if (((_conType == ConnectionType.EConnectionTypeTCPIP_DC || _conType == ConnectionType.Ftp || _conType== ConnectionType.Zeiss) && _ipAddressViewModel.AddressText.Length < 8) || _conType == ConnectionType.Rs232 && (string.IsNullOrEmpty(_comPort) || string.IsNullOrEmpty(_bps)))
+            // The shortest network address, e.g. 1.2.3.4, has seven characters.
+            if (((_conType == ConnectionType.EConnectionTypeTCPIP_DC || _conType == ConnectionType.Ftp || _conType== ConnectionType.Zeiss) && _ipAddressViewModel.AddressText.Length < 7) || _conType == ConnectionType.Rs232 && (string.IsNullOrEmpty(_comPort) || string.IsNullOrEmpty(_bps)))
             {
                 Utils.Utils.ShowInfo((string)Application.Current.Resources["ConnectDetails"]);
                 return false;

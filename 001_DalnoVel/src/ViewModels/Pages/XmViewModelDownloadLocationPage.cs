@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Windows;
 using System.Windows.Input;
 using System.Windows.Media;
@@ -121,8 +122,9 @@ namespace DalnoVel.ViewModels.Pages
             if (folderDlg.Show(mainWindowHandle) && !string.IsNullOrWhiteSpace(folderDlg.FileName))
             {
                 // The choice is used only if the folder holds at least one file, at any depth. An
-                // empty folder leaves the setting and the map path untouched.
-                bool hasFiles = System.IO.Directory.GetFiles(folderDlg.FileName, "*.*", System.IO.SearchOption.AllDirectories).Length > 0;
+                // empty folder leaves the setting and the map path untouched. The search stops at
+                // the first file and skips subfolders that cannot be read.
+                bool hasFiles = System.IO.Directory.EnumerateFiles(folderDlg.FileName, "*", new System.IO.EnumerationOptions { RecurseSubdirectories = true, AttributesToSkip = 0 }).Any();
                 if (hasFiles)
                 {
                     // The parent of the chosen folder is stored. Choosing C:\Maps\Job1 stores

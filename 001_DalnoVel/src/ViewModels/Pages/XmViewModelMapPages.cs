@@ -142,9 +142,9 @@ namespace DalnoVel.ViewModels.Pages
             {
                 try
                 {
-                    // A folder counts only if it or any subfolder holds at least one file. Any
-                    // exception, such as denied access, counts as failure.
-                    _success = Directory.GetFiles(dlg.FileName, "*.*", SearchOption.AllDirectories).Length > 0;
+                    // A folder counts only if it or any subfolder holds at least one file;
+                    // subfolders that cannot be read are skipped. Any exception counts as failure.
+                    _success = Directory.EnumerateFiles(dlg.FileName, "*", new EnumerationOptions { RecurseSubdirectories = true, AttributesToSkip = 0 }).Any();
                 }
                 catch
                 {
@@ -173,9 +173,16 @@ namespace DalnoVel.ViewModels.Pages
                 if (MapType == ControllerType.EZeissY && createdMapExt != string.Empty) _success = false;
                 else
                 {
-                    string txt = File.ReadAllText(path);
-                    // An empty file is treated as a failed open.
-                    _success = !string.IsNullOrEmpty(txt);
+                    // An empty file, or one that cannot be read (locked, denied or gone), is
+                    // treated as a failed open.
+                    try
+                    {
+                        _success = !string.IsNullOrEmpty(File.ReadAllText(path));
+                    }
+                    catch (Exception ex) when (ex is IOException || ex is UnauthorizedAccessException)
+                    {
+                        _success = false;
+                    }
                     if (_success)
                     {
                         _mapInstance.FullPath = path;

@@ -27,6 +27,8 @@ namespace DalnoVel.Views.Pages
         public XmViewCalibSquarePage()
         {
             InitializeComponent();
+            // Every paste (Ctrl+V, Shift+Insert or the context menu) is checked in TextChanged.
+            DataObject.AddPastingHandler(this, (sender, e) => m_valuePastedInEditMode = true);
         }
 
         // member to save old value in case of check failed
@@ -63,8 +65,9 @@ namespace DalnoVel.Views.Pages
                 return;
             }
 
-            // Only a leading sign and the current culture's decimal point are allowed, so spaces,
-            // group separators and exponents are refused.
+            // The typed text replaces the selection. Only a leading sign and the current culture's
+            // decimal point are allowed, so spaces, group separators and exponents are refused.
+            strOut = textBox_.Text.Remove(textBox_.SelectionStart, textBox_.SelectionLength).Insert(textBox_.SelectionStart, e.Text);
             bool isTextAllowed = double.TryParse(strOut, NumberStyles.AllowLeadingSign | NumberStyles.AllowDecimalPoint,
                                                     CultureInfo.CurrentCulture, out x);
 
@@ -101,8 +104,8 @@ namespace DalnoVel.Views.Pages
             TextBox textBox_ = sender as TextBox;
             if (textBox_ is TextBox)
             {
-                // Only Ctrl+V with no other modifier sets the flag. Pasted text skips
-                // PreviewTextInput, so TextChanged checks it instead.
+                // Ctrl+V with no other modifier sets the flag, as the pasting handler does for
+                // every paste. Pasted text skips PreviewTextInput, so TextChanged checks it instead.
                 if (e.Key == Key.V && Keyboard.Modifiers == ModifierKeys.Control)
                 {
                     // value is pasted, set the flag indicating that

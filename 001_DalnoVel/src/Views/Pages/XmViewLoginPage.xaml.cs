@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
@@ -37,6 +38,8 @@ namespace DalnoVel.Views.Pages
         {
             var control = sender as TextBox;
             string text = control.Text;
+            int caret = control.CaretIndex, length = text.Length;
+            Func<char, bool> isAllowed = c => c == ' ' || char.IsLetterOrDigit(c) || c == '_';
             bool isEmty = string.IsNullOrWhiteSpace(text);
             if (isEmty)
             {
@@ -44,7 +47,7 @@ namespace DalnoVel.Views.Pages
                 control.Text = text;
             }
 
-            bool isTextValied = text.All(c => c == ' ' || char.IsLetterOrDigit(c) || c == '_');
+            bool isTextValied = text.All(isAllowed);
             bool chackDoubleSpace = false;
 
             if (text.Length > 1)
@@ -54,17 +57,17 @@ namespace DalnoVel.Views.Pages
                     chackDoubleSpace = true;
                 }
             }
-            // Only the last character is dropped. Setting Text re-enters this handler, so each
-            // pass trims one more, e.g. "a!!" becomes "a!" and then "a".
+            // Disallowed characters are dropped wherever they are, e.g. "a!b" becomes "ab"; a
+            // second trailing space is dropped. Setting Text re-enters this handler.
             if (!isTextValied || chackDoubleSpace)
             {
                 // text is never empty here, because All is true for empty text.
-                text = text.Remove(text.Length - 1);
+                text = isTextValied ? text.Remove(text.Length - 1) : new string(text.Where(isAllowed).ToArray());
                 control.Text = text;
             }
             
-            // The caret is moved to the end after every change, including an edit in the middle.
-            control.CaretIndex = control.Text.Length;
+            // The caret stays where the edit was, less the characters dropped before it.
+            control.CaretIndex = Math.Max(0, caret - (length - control.Text.Length));
         }
     }
 }

@@ -629,13 +629,17 @@ namespace DalnoVel.ViewModels.Pages.Base
                 {
                     isOpened = true;
                     ctrlWindow.ShowDialog();
-                    tmpObj.EnableBtns = true;
-                    isOpened = false;
                 }
                 catch (COMException exception)
                 {
                     int exIcode = exception.ErrorCode;
                     //1008; ->when  doubleclick on the wpf button
+                }
+                finally
+                {
+                    // Also after a failed ShowDialog, so the editor can be opened again.
+                    tmpObj.EnableBtns = true;
+                    isOpened = false;
                 }
             }
 

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using DalnoVelWrapper;
 using Xunit;
 
@@ -178,6 +179,18 @@ namespace DalnoVel.Tests
             _map.SetParameters(ConnectionType.Ftp, "cmm-b", "", 0, ControllerType.Mitutoyo, 0);
             Assert.False(_map.DownloadFromController(ControllerType.Mitutoyo, ConnectionType.Ftp));
             Assert.Contains("cmm-b", _map.ErrorMessage);
+        }
+
+        [Fact]
+        public unsafe void StringMarshaler_DisposedTwice_FreesItsCopyOnce()
+        {
+            var type = typeof(Map).Assembly.GetType("msclr.interop.UnicodeStringMarshaler");
+            char* text = null;
+            var marshaler = (IDisposable)type.GetConstructors()[0].Invoke(new object[] { Pointer.Box(&text, typeof(char**)), "COM3" });
+            Assert.Equal("COM3", new string(text));
+            marshaler.Dispose();
+            // A second free of the same memory would abort the test host.
+            marshaler.Dispose();
         }
 
         [Fact]

@@ -94,9 +94,13 @@ namespace DalnoVelWrapper
 			 ControllerType type, ConnectionType connection)
 		{
 			Console.WriteLine("The wrapper calls DownloadFromController method");
-			return m_Instance->DownloadFromController(
-				Utils.string_to_char_array(FullPath), 
+			// The unmanaged copy of the path is freed once the native call returns.
+			sbyte* path = Utils.string_to_char_array(FullPath);
+			bool result = m_Instance->DownloadFromController(
+				path, 
 				(Core.E_MapType) type, (Core.EXpertConnectionType) connection);
+			System.Runtime.InteropServices.Marshal.FreeHGlobal((IntPtr)path);
+			return result;
 		}
 
 		public bool SendMapToController(
@@ -107,9 +111,12 @@ namespace DalnoVelWrapper
 			// Without a path, the method returns false and the native call is never made.
 			if(this.FullPath != null && this.FullPath.Length >0)
 			{
-				return m_Instance->SendMapToController(
-					Utils.string_to_char_array(FullPath), 
+				sbyte* path = Utils.string_to_char_array(FullPath);
+				bool result = m_Instance->SendMapToController(
+					path, 
 					(Core.E_MapType) type, (Core.EXpertConnectionType) connection);
+				System.Runtime.InteropServices.Marshal.FreeHGlobal((IntPtr)path);
+				return result;
 			}
 			else
 			{

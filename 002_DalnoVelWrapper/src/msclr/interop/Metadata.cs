@@ -93,11 +93,13 @@ namespace msclr.interop
 		protected virtual void Dispose(bool disposing)
 		{
 			// Both branches free the same native buffer, so the buffer is released whether
-			// disposal is explicit or comes from a finalizer.
+			// disposal is explicit or comes from a finalizer; the pointer is then cleared, so a
+			// second Dispose frees nothing.
 			if (disposing)
 				NativeMethods.Delete(_ptr);
 			else
 				ReleaseBuffer();
+			_ptr = null;
 		}
 
 		public void Dispose()
@@ -129,9 +131,10 @@ namespace msclr.interop
 
 		private void FreeString()
 		{
-			// A zero handle is skipped.
+			// A zero handle is skipped; a freed handle is set to zero, so it is freed once.
 			if (_ip != IntPtr.Zero)
 				Marshal.FreeHGlobal(_ip);
+			_ip = IntPtr.Zero;
 		}
 
 		[HandleProcessCorruptedStateExceptions]

@@ -37,15 +37,15 @@ namespace cliext
 		}
 	}
 
-	internal class ForwardIteratorTag
+	internal class forward_iterator_tag
 	{
 	}
 
-	internal class BidirectionalIteratorTag
+	internal class bidirectional_iterator_tag
 	{
 	}
 
-	internal class RandomAccessIteratorTag
+	internal class random_access_iterator_tag
 	{
 	}
 

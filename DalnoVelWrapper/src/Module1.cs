@@ -28,34 +28,17 @@ internal class Module1
             Directory.CreateDirectory(destination);
         }
 
-        int num = 0;
-        if (0 < files.Length)
+        foreach (FileInfo fileInfo in files)
         {
-            do
-            {
-                FileInfo fileInfo = files[num];
-                string destFileName = destination + "\\" + fileInfo.Name;
-                // Overwrite is true, so existing files in the destination are replaced.
-                File.Copy(fileInfo.FullName, destFileName, true);
-                num++;
-            }
-            while (num < files.Length);
+            string destFileName = destination + "\\" + fileInfo.Name;
+            // Overwrite is true, so existing files in the destination are replaced.
+            File.Copy(fileInfo.FullName, destFileName, true);
         }
 
-        int num2 = 0;
         // Recursion stops when a folder has no subfolders.
-        if (0 >= directories.Length)
+        foreach (DirectoryInfo subdirectory in directories)
         {
-            return;
+            CopyDirectory(subdirectory.FullName, Path.Combine(destination, subdirectory.Name));
         }
-
-        do
-        {
-            DirectoryInfo directoryInfo2 = directories[num2];
-            string destination2 = Path.Combine(destination, directoryInfo2.Name);
-            CopyDirectory(directoryInfo2.FullName, destination2);
-            num2++;
-        }
-        while (num2 < directories.Length);
     }
 }

@@ -122,11 +122,7 @@ namespace DalnoVel.Editor
             var filteredProperties = from p in originalCollection.OfType<PropertyDescriptor>()
                                      where !(_excludeBrowsableProperties).Contains(p.Name)
                                      select p;
-            PropertyDescriptor[] arrPDFilteredProperties = filteredProperties.ToArray();
-
-            PropertyDescriptorCollection propColFiltered = new PropertyDescriptorCollection(arrPDFilteredProperties);
-
-            return propColFiltered;
+            return new PropertyDescriptorCollection(filteredProperties.ToArray());
         }
 
         /// <summary>
@@ -138,9 +134,7 @@ namespace DalnoVel.Editor
             var filteredEvents = from e in origEvents.OfType<EventDescriptor>()
                                  where !(_excludeBrowsableEvents).Contains(e.Name)
                                  select e;
-            EventDescriptor[] arrED = filteredEvents.ToArray();
-            EventDescriptorCollection colED = new EventDescriptorCollection(arrED);
-            return colED;
+            return new EventDescriptorCollection(filteredEvents.ToArray());
         }
         #endregion
 

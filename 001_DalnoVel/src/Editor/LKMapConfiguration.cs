@@ -142,14 +142,14 @@ namespace DalnoVel.Editor
             SquareXY = Math.Round((decimal)wmap.squarness[0], 8).ToString();
             SquareYZ = Math.Round((decimal)wmap.squarness[1], 8).ToString();
 
-            var tmpVal = DalnoVel.Utils.Utils.MicronsPerMeterToArcSeconds(wmap.squarness[0]);
-            SquareXY1 = Math.Round((decimal)tmpVal, 8).ToString();
+            var arcSeconds = DalnoVel.Utils.Utils.MicronsPerMeterToArcSeconds(wmap.squarness[0]);
+            SquareXY1 = Math.Round((decimal)arcSeconds, 8).ToString();
 
-            tmpVal = DalnoVel.Utils.Utils.MicronsPerMeterToArcSeconds(wmap.squarness[1]);
-            SquareYZ1 = Math.Round((decimal)tmpVal, 8).ToString();
+            arcSeconds = DalnoVel.Utils.Utils.MicronsPerMeterToArcSeconds(wmap.squarness[1]);
+            SquareYZ1 = Math.Round((decimal)arcSeconds, 8).ToString();
 
-            tmpVal = DalnoVel.Utils.Utils.MicronsPerMeterToArcSeconds(wmap.squarness[2]);
-            SquareZX1 = Math.Round((decimal)tmpVal, 8).ToString();
+            arcSeconds = DalnoVel.Utils.Utils.MicronsPerMeterToArcSeconds(wmap.squarness[2]);
+            SquareZX1 = Math.Round((decimal)arcSeconds, 8).ToString();
         }
 
         /// <summary>
@@ -176,7 +176,7 @@ namespace DalnoVel.Editor
             MapType = "Nikon Map";
             // The dongle is held as a double: its whole part is shown as upper-case hex padded to
             // at least six digits, e.g. 0x1A2B becomes "001A2B".
-            DUSN = "" + ((long)lmap.dongle).ToString("X6");
+            DUSN = ((long)lmap.dongle).ToString("X6");
             MachineType = lmap.nikonMachineType;
             // Only carriage returns at either end are removed; inner ones stay.
             MachineType = MachineType.Trim('\r');
@@ -204,16 +204,14 @@ namespace DalnoVel.Editor
             if (obj != null && obj is Parameter)
             {
                 var p = (Parameter)obj;
-                if (p.Name != null && p.Name is string && ((object)p.NewValue != (object)p.OldValue))
+                if (p.Name != null && p.Name is string && p.NewValue != p.OldValue)
                 {
-                    double measurement;
-                    var validMeasure = double.TryParse(p.NewValue.ToString(), System.Globalization.NumberStyles.AllowLeadingSign | System.Globalization.NumberStyles.AllowDecimalPoint, System.Globalization.CultureInfo.CurrentCulture, out measurement);
+                    var validMeasure = double.TryParse(p.NewValue.ToString(), System.Globalization.NumberStyles.AllowLeadingSign | System.Globalization.NumberStyles.AllowDecimalPoint, System.Globalization.CultureInfo.CurrentCulture, out _);
 
                     if (validMeasure)
                     {
                         var name_ = (string)p.Name;
-                        decimal value_;
-                        value_ = default(decimal);
+                        decimal value_ = default(decimal);
 
                         if (name_.Length == 8)
                         {
@@ -243,16 +241,14 @@ namespace DalnoVel.Editor
             if (obj != null && obj is Parameter)
             {
                 var p = (Parameter)obj;
-                if (p.Name != null && p.Name is string && ((object)p.NewValue != (object)p.OldValue))
+                if (p.Name != null && p.Name is string && p.NewValue != p.OldValue)
                 {
-                    double measurement;
-                    var validMeasure = double.TryParse(p.NewValue.ToString(), System.Globalization.NumberStyles.AllowLeadingSign | System.Globalization.NumberStyles.AllowDecimalPoint, System.Globalization.CultureInfo.CurrentCulture, out measurement);
+                    var validMeasure = double.TryParse(p.NewValue.ToString(), System.Globalization.NumberStyles.AllowLeadingSign | System.Globalization.NumberStyles.AllowDecimalPoint, System.Globalization.CultureInfo.CurrentCulture, out _);
 
                     if (validMeasure)
                     {
                         var name_ = (string)p.Name;
-                        decimal value_;
-                        value_ = default(decimal);
+                        decimal value_ = default(decimal);
 
                         if (name_.Length == 2)
                         {
@@ -265,7 +261,7 @@ namespace DalnoVel.Editor
                             name_ = name_.Remove(2, 1);
                         }
 
-                        UpdateLinerFactorAfterPropertyChanged(name_, value_);
+                        UpdateLinearFactorAfterPropertyChanged(name_, value_);
                     }
 
                 }
@@ -297,7 +293,7 @@ namespace DalnoVel.Editor
         /// Factor fields keep the full decimal text, while the µm/m fields are cut to four
         /// decimals.
         /// </summary>
-        private void UpdateLinerFactorAfterPropertyChanged(string factorName_, decimal factorValue_)
+        private void UpdateLinearFactorAfterPropertyChanged(string factorName_, decimal factorValue_)
         {
 
             if (factorName_ == nameof(fX))

@@ -228,12 +228,11 @@ namespace DalnoVel.Editor
         EventDescriptorCollection FilterEvents(EventDescriptorCollection origEvents)
         {
             // Names in the exclusion list that this type does not expose are simply ignored.
-            var focusedEvents = (from e in origEvents.OfType<EventDescriptor>()
-                                 where !_excludeBrowsableEvents.Contains(e.Name)
-                                 select e).ToArray();
+            var filteredEvents = (from e in origEvents.OfType<EventDescriptor>()
+                                  where !_excludeBrowsableEvents.Contains(e.Name)
+                                  select e).ToArray();
 
-            var eventDeScriptorCollection = new EventDescriptorCollection(focusedEvents);
-            return eventDeScriptorCollection;
+            return new EventDescriptorCollection(filteredEvents);
         }
     }
 }

@@ -190,12 +190,9 @@ namespace DalnoVel.Editor
                 SquareYZ = Math.Round((decimal)zmap.squarness[1], 8).ToString();
                 SquareZX = Math.Round((decimal)zmap.squarness[2], 8).ToString();
 
-                var tempSquareXY1 = Utils.Utils.MicronsPerMeterToArcSeconds(zmap.squarness[0]);
-                SquareXY1 = Math.Round((decimal)tempSquareXY1, 8).ToString();
-                var tempSquareYZ1 = Utils.Utils.MicronsPerMeterToArcSeconds(zmap.squarness[1]);
-                SquareYZ1 = Math.Round((decimal)tempSquareYZ1, 8).ToString();
-                var tempSquareZX1 = Utils.Utils.MicronsPerMeterToArcSeconds(zmap.squarness[2]);
-                SquareZX1 = Math.Round((decimal)tempSquareZX1, 8).ToString();
+                SquareXY1 = Math.Round((decimal)Utils.Utils.MicronsPerMeterToArcSeconds(zmap.squarness[0]), 8).ToString();
+                SquareYZ1 = Math.Round((decimal)Utils.Utils.MicronsPerMeterToArcSeconds(zmap.squarness[1]), 8).ToString();
+                SquareZX1 = Math.Round((decimal)Utils.Utils.MicronsPerMeterToArcSeconds(zmap.squarness[2]), 8).ToString();
             }
         }
 
@@ -374,12 +371,12 @@ namespace DalnoVel.Editor
             // collection back unchanged.
             if (_type == ControllerType.eCtGapsGages)
             {
-                IEnumerable<PropertyDescriptor> qyrProps =
+                IEnumerable<PropertyDescriptor> propsQuery =
                     from PropertyDescriptor p in originalCollection
                     where !_excludeBrowsableProperties.Contains(p.Name)
                     select p;
 
-                PropertyDescriptor[] filteredProps = qyrProps.ToArray();
+                PropertyDescriptor[] filteredProps = propsQuery.ToArray();
 
                 PropertyDescriptorCollection filteredPropsCollection = new PropertyDescriptorCollection(filteredProps);
 
@@ -392,12 +389,12 @@ namespace DalnoVel.Editor
         {
             if (_type == ControllerType.eCtGapsGages)
             {
-                IEnumerable<EventDescriptor> qyrEvents =
+                IEnumerable<EventDescriptor> eventsQuery =
                     from EventDescriptor e in origEvents
                     where !_excludeBrowsableEvents.Contains(e.Name)
                     select e;
 
-                EventDescriptor[] filteredEvents = qyrEvents.ToArray();
+                EventDescriptor[] filteredEvents = eventsQuery.ToArray();
 
                 EventDescriptorCollection filteredEventsCollection = new EventDescriptorCollection(filteredEvents);
 
@@ -420,11 +417,11 @@ namespace DalnoVel.Editor
                     // The conversion runs only when the new value parses as a number under the
                     // same styles and culture used when saving. Otherwise the partner field keeps
                     // its old text.
-                    bool result = Double.TryParse(param.NewValue.ToString(), NumberStyles.AllowLeadingSign | NumberStyles.AllowDecimalPoint, CultureInfo.CurrentCulture, out double num);
+                    bool isNumber = Double.TryParse(param.NewValue.ToString(), NumberStyles.AllowLeadingSign | NumberStyles.AllowDecimalPoint, CultureInfo.CurrentCulture, out _);
 
-                    if (result)
+                    if (isNumber)
                     {
-                        string param_Name = (string)param.Name;
+                        string propertyName = (string)param.Name;
                         decimal sqnValue = new decimal();
 
                         // A length of 8 means one of SquareXY, SquareYZ or SquareZX changed
@@ -433,18 +430,18 @@ namespace DalnoVel.Editor
                         // is converted back and the "1" is stripped. A name of any other length
                         // passes through with a value of zero and matches no branch in
                         // UpdateSquarenessAfterPropertyChanged, so nothing is set.
-                        if (param_Name.Length == 8)
+                        if (propertyName.Length == 8)
                         {
                             sqnValue = (decimal)Utils.Utils.MicronsPerMeterToArcSeconds(Convert.ToDouble(param.NewValue));
-                            param_Name += "1";
+                            propertyName += "1";
                         }
-                        else if (param_Name.Length == 9)
+                        else if (propertyName.Length == 9)
                         {
                             sqnValue = (decimal)Utils.Utils.ArcSecondsToMicronsPerMeter(Convert.ToDouble(param.NewValue));
-                            param_Name = param_Name.Remove(8, 1);
+                            propertyName = propertyName.Remove(8, 1);
                         }
 
-                        UpdateSquarenessAfterPropertyChanged(param_Name, sqnValue);
+                        UpdateSquarenessAfterPropertyChanged(propertyName, sqnValue);
                     }
                 }
             }

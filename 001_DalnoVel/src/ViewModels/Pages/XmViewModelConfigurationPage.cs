@@ -45,7 +45,7 @@ namespace DalnoVel.ViewModels.Pages
         /// Stays Undefined until an operation ends or a folder is picked. IsPageValid accepts the
         /// page only on Success, or with a demo license.
         /// </summary>
-        private Result _result = XmViewModelConfigurationPage.Result.Undefined;
+        private Result _result = Result.Undefined;
 
         public Brush StatusBrush
         {
@@ -101,11 +101,11 @@ namespace DalnoVel.ViewModels.Pages
         {
             get
             {
-                return _failed;
+                return _showRetryButton;
             }
             set
             {
-                _failed = value;
+                _showRetryButton = value;
                 OnPropertyChanged("ShowRetryButton");
             }
         }
@@ -114,11 +114,11 @@ namespace DalnoVel.ViewModels.Pages
         {
             get
             {
-                return _browse;
+                return _showBrowseButton;
             }
             set
             {
-                _browse = value;
+                _showBrowseButton = value;
                 OnPropertyChanged("ShowBrowseButton");
             }
         }
@@ -209,7 +209,7 @@ namespace DalnoVel.ViewModels.Pages
             get
             {
                 // A new relay command is built on every read of the property.
-                return new XmRelayCommand(new Action<object>(DoCommand)); 
+                return new XmRelayCommand(DoCommand); 
             }
         }
 
@@ -217,7 +217,7 @@ namespace DalnoVel.ViewModels.Pages
         {
             get
             {
-                return new XmRelayCommand(new Action<object>(OnBrowse));
+                return new XmRelayCommand(OnBrowse);
             }
         }
 
@@ -263,18 +263,18 @@ namespace DalnoVel.ViewModels.Pages
             // The GCHandle keeps the delegate alive while native code holds it as a callback. It
             // is freed once the operation returns.
             handle = GCHandle.Alloc(progressBarCallback);
-            XmViewModelPageBase._mapInstance.ProgressBarRegisterCallback(progressBarCallback);
+            _mapInstance.ProgressBarRegisterCallback(progressBarCallback);
         
 
             // Update chooses _operation.
-            bool b = _operation();
+            bool succeeded = _operation();
             IsOperationFinished = true;
             // After a cancel the UI keeps its Undefined state and _result is not set.
             if (!IsOperationCancelled())
             {
                 Console.WriteLine("DoOperation");
                 XmLogger.Logger.Debug("Current page: 6 ,DoOperation");
-                ResetUI(b ? XmViewModelConfigurationPage.Result.Success : XmViewModelConfigurationPage.Result.Failure);
+                ResetUI(succeeded ? Result.Success : Result.Failure);
                 // Makes WPF ask the commands' CanExecute again now that the result is known.
                 CommandManager.InvalidateRequerySuggested();
             }
@@ -286,19 +286,19 @@ namespace DalnoVel.ViewModels.Pages
 
         private void DoCommand(object obj)
         {
-            if (_type == StatusType.ConvertMap && _result == XmViewModelConfigurationPage.Result.Success)
+            if (_type == StatusType.ConvertMap && _result == Result.Success)
             {
                 StartEditor();
             }
             else if (_type == StatusType.SelectLocation)
             {
-                _result = XmViewModelConfigurationPage.Result.Undefined;
+                _result = Result.Undefined;
                 string mapPath = string.Empty;
 
                 // If no folder is picked, _result stays Undefined.
                 if (Utils.Utils.OpenFolder(ref mapPath))
                 {
-                    _result = XmViewModelConfigurationPage.Result.Success;
+                    _result = Result.Success;
                     _mapInstance.FullPath = mapPath;
                     FilePath = string.Format((string)Application.Current.Resources["MapLocation"], mapPath);
 
@@ -321,12 +321,12 @@ namespace DalnoVel.ViewModels.Pages
         /// Sets _result first, then the visuals for that state. The Success branch reads _type and
         /// MapType, so those must already hold the finished operation.
         /// </summary>
-        private void ResetUI(XmViewModelConfigurationPage.Result result)
+        private void ResetUI(Result result)
         {
             _result = result;
             switch (result)
             {
-                case XmViewModelConfigurationPage.Result.Undefined:
+                case Result.Undefined:
                     StatusBrush = (Brush)Application.Current.Resources["DisclaimerBrush"];
                     StatusColor = (Brush)Application.Current.Resources["DisclaimerDark"];
                     Icon = "/Assets/warning-icon.png";
@@ -338,7 +338,7 @@ namespace DalnoVel.ViewModels.Pages
                     ProgressBarVisibility = Visibility.Visible;
                     XmLogger.Logger.Debug("Current page: 6 ,Operation Undefined");
                     break;
-                case XmViewModelConfigurationPage.Result.Success:
+                case Result.Success:
                     Text = _success;
 
                     if (_type == StatusType.SendMap)
@@ -378,7 +378,7 @@ namespace DalnoVel.ViewModels.Pages
                         }
                     }
                     break;
-                case XmViewModelConfigurationPage.Result.Failure:
+                case Result.Failure:
                     
                     // The native module's error message is appended to the failure title.
                     Text = _failure + " " + _mapInstance.ErrorMessage;
@@ -437,9 +437,9 @@ namespace DalnoVel.ViewModels.Pages
             string machineNum = (_mapData != null && !string.IsNullOrEmpty(_mapData.machineNum)) ? _mapData.machineNum : string.Empty;
             if (machineNum != string.Empty)
             {
-                string secKey;
-                CreateConnectionString(out secKey);
-                Utils.IniParser.Save(Utils.Utils.GetSaveDir() + "/connections.ini", MapType.ToString().Substring(1), machineNum, secKey);
+                string connectionString;
+                CreateConnectionString(out connectionString);
+                Utils.IniParser.Save(Utils.Utils.GetSaveDir() + "/connections.ini", MapType.ToString().Substring(1), machineNum, connectionString);
             }
         }
 
@@ -466,7 +466,7 @@ namespace DalnoVel.ViewModels.Pages
             }
 
 
-            _result = XmViewModelConfigurationPage.Result.Undefined;
+            _result = Result.Undefined;
 
             NextButtonText = (string)Application.Current.Resources[next];
             PrevButtonText = (string)Application.Current.Resources[prev];
@@ -563,8 +563,8 @@ namespace DalnoVel.ViewModels.Pages
         private Brush _scolor;
         private string _icon;
         private Visibility _progressBarVisibility;
-        private Visibility _failed;
-        private Visibility _browse;
+        private Visibility _showRetryButton;
+        private Visibility _showBrowseButton;
 
         private Visibility _showBackupPath;
         private string _text;

@@ -222,9 +222,7 @@ namespace DalnoVel.ViewModels.Pages
         {
             get
             {
-                string str = "Configuration";
-
-                return str; }
+                return "Configuration"; }
         }
     }
 }

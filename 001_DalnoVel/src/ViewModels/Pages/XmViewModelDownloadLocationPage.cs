@@ -187,9 +187,7 @@ namespace DalnoVel.ViewModels.Pages
                 _mapInstance.FullPath = MapType == ControllerType.EZeissCAA ? Utils.Utils.GetSaveDir() + Utils.Utils.GenerateTempFolderName() : Utils.Utils.GetSaveDir() + "\\" + Utils.Utils.GenerateTempName(Utils.Utils.GetExtensionPerType(MapType));
                 if (MapType == ControllerType.EZeissCAA) Utils.Utils.CreateFolder(_mapInstance.FullPath);
             }
-            // These are raw numbers cast to PageIndexes, so this depends on the enum's numeric
-            // values. OpenLocal goes to 6, every other scenario to 7.
-            NextPage = (PageIndexes)(ActiveScenario == Scenario.OpenLocal ? 6 : 7);
+            NextPage = ActiveScenario == Scenario.OpenLocal ? PageIndexes.LocalMapPage : PageIndexes.ConfigurationPageIndex;
             XmLogger.Logger.Debug("Current page: 5 ,Next page: " + (int)NextPage);
         }
 

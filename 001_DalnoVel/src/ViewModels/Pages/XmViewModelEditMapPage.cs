@@ -31,7 +31,7 @@ namespace DalnoVel.ViewModels.Pages
             base.Update();
 
             MainWindow wizWindow = Application.Current.Windows.OfType<MainWindow>().First();
-            XmViewModelWizardMain wizardMainViewModel = (XmViewModelWizardMain)(wizWindow).DataContext;
+            XmViewModelWizardMain wizardMainViewModel = (XmViewModelWizardMain)wizWindow.DataContext;
             // The wizard's buttons stay disabled while the editor is pending.
             wizardMainViewModel.EnableBtns = false;
             NextPage = ActiveScenario != Scenario.Update ? PageIndexes.CalibTypePageIndex : PageIndexes.AboutPageIndex;

@@ -78,8 +78,8 @@ namespace DalnoVel.ViewModels.Pages
         {
             // First throws if no MainWindow is open, and the cast assumes its DataContext is the
             // wizard view model.
-            MainWindow mainPage = Application.Current.Windows.OfType<MainWindow>().First();
-            var mainViewModel = (XmViewModelWizardMain)mainPage.DataContext;            
+            MainWindow mainWindow = Application.Current.Windows.OfType<MainWindow>().First();
+            var mainViewModel = (XmViewModelWizardMain)mainWindow.DataContext;            
             mainViewModel.MoveToNextPage();
         }
         #endregion

@@ -298,7 +298,7 @@ namespace DalnoVel.ViewModels.Pages
 
         private void CreateMap(MapInitData md)
         {
-            EditorMapFile _edMap = new EditorMapFile();
+            EditorMapFile editorMap = new EditorMapFile();
             // The smallest of the three axis counts sets one shared point count for all axes. For
             // example, X 0..100 step 10 gives 10, Y 0..50 step 5 gives 10, and Z 0..30 step 10
             // gives 3, so size is 3.
@@ -309,11 +309,11 @@ namespace DalnoVel.ViewModels.Pages
             // All 24 slots get an empty list first; the six operations of each axis (X 0-5, Y 6-11,
             // Z 12-17) are filled below with its positions, so every column of the editor has
             // cells to keep what is typed into it.
-            _edMap.axisOperation = new MeasurementMachineData[24];
-            for (int i = 0; i < _edMap.axisOperation.Length; i++)
+            editorMap.axisOperation = new MeasurementMachineData[24];
+            for (int i = 0; i < editorMap.axisOperation.Length; i++)
             {
-                _edMap.axisOperation[i] = new MeasurementMachineData();
-                _edMap.axisOperation[i].dataItem = new List<MeasurementAxisData>();
+                editorMap.axisOperation[i] = new MeasurementMachineData();
+                editorMap.axisOperation[i].dataItem = new List<MeasurementAxisData>();
             }
             for (int i = 0; i < size; i++)
             {
@@ -323,19 +323,19 @@ namespace DalnoVel.ViewModels.Pages
                     // Positions run from the start value upward and stop before the end, because
                     // size is truncated. With start 0, step 10 and size 3, X gets 0, 10 and 20.
                     x.position = md.StartX + md.StepX * i;
-                    _edMap.axisOperation[j].dataItem.Add(x);
+                    editorMap.axisOperation[j].dataItem.Add(x);
                     MeasurementAxisData y = new MeasurementAxisData();
                     y.position = md.YStart + md.YStep * i;
-                    _edMap.axisOperation[6 + j].dataItem.Add(y);
+                    editorMap.axisOperation[6 + j].dataItem.Add(y);
                     MeasurementAxisData z = new MeasurementAxisData();
                     z.position = md.ZStart + md.ZStep * i;
-                    _edMap.axisOperation[12 + j].dataItem.Add(z);
+                    editorMap.axisOperation[12 + j].dataItem.Add(z);
                 }
             }
             // The temporary path takes the extension of the selected type and is set before
             // SaveMap, so the save goes to that path.
             _mapInstance.FullPath = GenerateTempFullPath(GetExtensionPerType(SelectedType));
-            _mapInstance.SaveMap(_edMap, SelectedType, ref m_changedParametersList);
+            _mapInstance.SaveMap(editorMap, SelectedType, ref m_changedParametersList);
             // The editor reads the new map from its path, not a map read before.
             _mapData = null;
         }

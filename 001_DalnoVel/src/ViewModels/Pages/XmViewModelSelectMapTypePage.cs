@@ -192,8 +192,7 @@ namespace DalnoVel.ViewModels.Pages
             // still runs when it fails.
             if (ActiveScenario == Scenario.OpenLocal)
             {
-                bool downloaded = GetDownloadedMap();
-                val = downloaded;
+                val = GetDownloadedMap();
             }
 
             UpdateModel();
@@ -274,9 +273,7 @@ namespace DalnoVel.ViewModels.Pages
         {
             get
             {
-                string str = "Configuration";
-
-                return str;
+                return "Configuration";
             }
         }
     }

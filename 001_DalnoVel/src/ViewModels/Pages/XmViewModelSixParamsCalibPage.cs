@@ -44,8 +44,7 @@ namespace DalnoVel.ViewModels.Pages
 
             // MapPath is the folder that holds the running assembly. It is fixed once, at
             // construction.
-            string location = Assembly.GetExecutingAssembly().Location;
-            MapPath = System.IO.Path.GetDirectoryName(location);
+            MapPath = System.IO.Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
 
             // The default option and NextPage agree, so moving on without touching the options
             // takes the square calibration route.

@@ -30,7 +30,7 @@ namespace DalnoVel.ViewModels.Pages
         {
             get
             {
-                return new XmRelayCommand(new Action<object>(OnChooseProcess));
+                return new XmRelayCommand(OnChooseProcess);
             }
         }
         /// <summary>
@@ -56,8 +56,7 @@ namespace DalnoVel.ViewModels.Pages
             }
 
             // The subtitle says saved when the send-back type page saved the map.
-            string s = isFromSendType ? "SaveSuccess" : "Summary";
-            Subtitle = (string)Application.Current.Resources[s];
+            Subtitle = (string)Application.Current.Resources[isFromSendType ? "SaveSuccess" : "Summary"];
         }
 
         internal override bool IsPageValid()

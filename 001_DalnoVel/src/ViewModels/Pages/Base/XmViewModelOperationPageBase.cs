@@ -133,12 +133,12 @@ namespace DalnoVel.ViewModels.Pages.Base
         {
             // Before Initialize and after completion there is no worker, so the operation counts
             // as cancelled.
-            bool b = true; // return for no _operationWorkerThread
+            bool cancelled = true; // return for no _operationWorkerThread
             if (_operationWorkerThread != null)
             {
-                b = _operationWorkerThread.CancellationPending;
+                cancelled = _operationWorkerThread.CancellationPending;
             }
-            return b;
+            return cancelled;
         }
 
         protected BackgroundWorker _operationWorkerThread = null;

@@ -116,13 +116,13 @@ namespace DalnoVel.ViewModels.Pages.Base
             }
         }
 
-        private string _prevtText;
+        private string _prevText;
         public string PrevButtonText
         {
-            get => _prevtText;
+            get => _prevText;
             set
             {
-                _prevtText = value;
+                _prevText = value;
                 OnPropertyChanged("PrevButtonText");
             }
         }
@@ -149,13 +149,13 @@ namespace DalnoVel.ViewModels.Pages.Base
 
         public static ControllerType MapType { get; set; } = ControllerType.Undefined;
 
-        private ControllersList _type;
+        private ControllersList _selectedMapType;
         public ControllersList SelectedMapType
         {
-            get => _type;
+            get => _selectedMapType;
             set
             {
-                _type = value;
+                _selectedMapType = value;
                 // The cast keeps the number, not the name.
                 SelectedType = (ControllerType)value;
                 // SelectedType is an auto-property with no notification of its own, so its change
@@ -210,10 +210,10 @@ namespace DalnoVel.ViewModels.Pages.Base
 
             // Download has four steps, OpenLocal has the open steps, and every other scenario gets
             // the update steps.
-            string[] tmp = ActiveScenario == Scenario.Download ? _downloadSteps :  ((ActiveScenario == Scenario.OpenLocal) ? _openSteps : _updateSteps);
+            string[] stepKeys = ActiveScenario == Scenario.Download ? _downloadSteps :  ((ActiveScenario == Scenario.OpenLocal) ? _openSteps : _updateSteps);
             Steps = new ObservableCollection<string>();
 
-            foreach (var s in tmp)
+            foreach (var s in stepKeys)
             {
                 Steps.Add((string)App.Current.Resources[s]);
             }
@@ -387,14 +387,14 @@ namespace DalnoVel.ViewModels.Pages.Base
                             {
                                 _connectionDetails.UseRs2 = true;
                                 _connectionDetails.Port = conParams[3];
-                                int bin;
+                                int baudRate;
                                 // The baud rate is parsed with the current culture. If parsing
                                 // fails, Bps keeps its earlier value and the connection is still
                                 // marked RS232. Index 3 holds the port and index 5 the rate,
                                 // matching "Model,RS232,Port,COM1,BPS,9600" split on commas.
-                                if (Int32.TryParse(conParams[5], NumberStyles.AllowLeadingSign | NumberStyles.AllowDecimalPoint, CultureInfo.CurrentCulture, out bin))
+                                if (Int32.TryParse(conParams[5], NumberStyles.AllowLeadingSign | NumberStyles.AllowDecimalPoint, CultureInfo.CurrentCulture, out baudRate))
                                 {
-                                    _connectionDetails.Bps = bin;
+                                    _connectionDetails.Bps = baudRate;
                                 }
                                 _connectionDetails.ConType = ConnectionType.Rs232;
                                 _hasConnectionDetails = true;
@@ -405,8 +405,8 @@ namespace DalnoVel.ViewModels.Pages.Base
                             // The index into typesMitutoyo picks the model: 0 CMMC, 1 UC100, 2
                             // UC200, 3 UC400. Reordering that array changes which model and
                             // connection type are restored.
-                            var opt = Array.IndexOf(typesMitutoyo, conParams[0]);
-                            switch (opt)
+                            var mitutoyoIndex = Array.IndexOf(typesMitutoyo, conParams[0]);
+                            switch (mitutoyoIndex)
                             {
                                 case 0:
                                     _connectionDetails.ConType = ConnectionType.Ftp2;
@@ -415,7 +415,7 @@ namespace DalnoVel.ViewModels.Pages.Base
                                 case 1:
                                 case 2:
                                     _connectionDetails.ConType = ConnectionType.MitutoyoFtp;
-                                    Model = opt==1? ControllerModel.UC100:ControllerModel.UC200;
+                                    Model = mitutoyoIndex==1? ControllerModel.UC100:ControllerModel.UC200;
                                     break;
                                 case 3:
                                     _connectionDetails.ConType = ConnectionType.UC400;
@@ -523,11 +523,11 @@ namespace DalnoVel.ViewModels.Pages.Base
             // from OpenFile means nothing was chosen.
             if (!bChosen)
             {
-                var sel = string.Empty;
-                if (Utils.OpenFile(GetTypeExtension(), ref sel) < 0)
+                var selectedPath = string.Empty;
+                if (Utils.OpenFile(GetTypeExtension(), ref selectedPath) < 0)
                     return false;
 
-                _mapInstance.FullPath = sel;
+                _mapInstance.FullPath = selectedPath;
             }
 
             var mapData = _mapInstance.ReadMapfile(MapType);
@@ -617,10 +617,10 @@ namespace DalnoVel.ViewModels.Pages.Base
         {
             var ctrlWindow = new EditorWindow(MapType, _mapInstance, _mapData, Model, ActiveScenario);
 
-            MainWindow w = App.Current.Windows.OfType<MainWindow>().First();
+            MainWindow mainWindow = App.Current.Windows.OfType<MainWindow>().First();
 
 
-            XmViewModelWizardMain tmpObj = (XmViewModelWizardMain)w.DataContext;
+            XmViewModelWizardMain wizard = (XmViewModelWizardMain)mainWindow.DataContext;
 
             // isOpened keeps a second modal editor from opening while one is shown.
             if (isOpened == false)
@@ -638,7 +638,7 @@ namespace DalnoVel.ViewModels.Pages.Base
                 finally
                 {
                     // Also after a failed ShowDialog, so the editor can be opened again.
-                    tmpObj.EnableBtns = true;
+                    wizard.EnableBtns = true;
                     isOpened = false;
                 }
             }
@@ -677,7 +677,7 @@ namespace DalnoVel.ViewModels.Pages.Base
         {
             var extension = Path.GetExtension(_mapInstance.FullPath);
             var backupFolderName = GenerateBackupFolderPath();
-            var di = Directory.CreateDirectory(backupFolderName);
+            Directory.CreateDirectory(backupFolderName);
             backupFolderName += Path.GetFileNameWithoutExtension(_mapInstance.FullPath) + extension;
             File.Copy(_mapInstance.FullPath, backupFolderName);
         }
@@ -709,7 +709,7 @@ namespace DalnoVel.ViewModels.Pages.Base
         private void SaveBackupFolder()
         {
             var backupFolderName = GenerateBackupFolderPath();
-            var di = Directory.CreateDirectory(backupFolderName);
+            Directory.CreateDirectory(backupFolderName);
             Utils.CopyFolder(_mapInstance.FullPath, backupFolderName, false);
         }
     }

@@ -677,12 +677,12 @@ namespace DalnoVel.ViewModels
         {
             XmLogger.Logger.Info("OnMenuCopyCommand");
             var column = CellInfo.Column.DisplayIndex;
-            var d = GetColumnData(column);
+            var values = GetColumnData(column);
             var buf = string.Empty;
-            if (d != null)
+            if (values != null)
             {
                 
-                foreach (var item in d)
+                foreach (var item in values)
                 {
                     // Each value is written with the default current-culture format, followed by a
                     // space and CRLF, one per line. This matches the separators and culture that
@@ -697,11 +697,10 @@ namespace DalnoVel.ViewModels
             OnPropertyChanged("CanExecuteMenuCommand");
         }
 
-        private IEnumerable<double> Get<T>(Func<T, double> condition, ObservableCollection<T> source) 
+        private IEnumerable<double> Get<T>(Func<T, double> selector, ObservableCollection<T> source) 
             where T : class
         {
-            var col = source.Select(condition);
-            return col;
+            return source.Select(selector);
         }
 
         /// <summary>
@@ -713,7 +712,7 @@ namespace DalnoVel.ViewModels
         /// </summary>
         public List<double> GetColumnData(int column)
         {
-            List<double> item = null;
+            List<double> columnData = null;
             IEnumerable<double> col = null;
 
             Func<MapAxisData, double> condition = null;
@@ -819,8 +818,8 @@ namespace DalnoVel.ViewModels
             }
             // Select is lazy; ToList runs the parsing here, so format errors surface in this call
             // and not later in the caller.
-            if (col != null) item = col.ToList();
-            return item;
+            if (col != null) columnData = col.ToList();
+            return columnData;
         }
 
         
@@ -879,7 +878,7 @@ namespace DalnoVel.ViewModels
         {
             for (int i = 0; i < newValues.Length; i++)
             {
-                bool result = double.TryParse(newValues[i], NumberStyles.AllowLeadingSign | NumberStyles.AllowDecimalPoint, CultureInfo.CurrentCulture, out double val_);
+                bool result = double.TryParse(newValues[i], NumberStyles.AllowLeadingSign | NumberStyles.AllowDecimalPoint, CultureInfo.CurrentCulture, out _);
                 if (!result)
                     return false;
             }
@@ -1134,9 +1133,9 @@ namespace DalnoVel.ViewModels
             // operations cover the shorter of the pasted list and the column. ShowOperationDialog
             // already requires the pasted count to equal the row count, so both are normally
             // equal.
-            int tmp_minTbsCount = (newValues == null ? curValues.Length : Math.Min(newValues.Length, curValues.Length));
+            int rowCount = (newValues == null ? curValues.Length : Math.Min(newValues.Length, curValues.Length));
 
-            double[] result_ = new double[tmp_minTbsCount];
+            double[] result_ = new double[rowCount];
 
             // The cast relies on tab indices 0 to 4 matching ESelectedIndexEnum order. Any other
             // index matches no case and nothing is written, although CalculateResult has already
@@ -1351,9 +1350,9 @@ namespace DalnoVel.ViewModels
         /// </summary>
         private void FillDualData()
         {
-            const int aa = 18, bb = 19, cc = 20, dd = 21, ee = 22, ff = 23;
+            const int dualLnx = 18, dualLny = 19, dualLnz = 20, dualRnx = 21, dualRny = 22, dualRnz = 23;
 
-            var maxData = Math.Max(_mapData.axisOperation[aa].dataItem.Count,
+            var maxData = Math.Max(_mapData.axisOperation[dualLnx].dataItem.Count,
                           Math.Max(_mapData.axisOperation[0].dataItem.Count,
                                    Math.Max(_mapData.axisOperation[6].dataItem.Count,
                                             _mapData.axisOperation[12].dataItem.Count)));
@@ -1363,17 +1362,17 @@ namespace DalnoVel.ViewModels
             {
                 MapAxisXData item = new MapAxisXData();
 
-                if (i < _mapData.axisOperation[aa].dataItem.Count)
+                if (i < _mapData.axisOperation[dualLnx].dataItem.Count)
                 {
-                    item.Axis = _mapData.axisOperation[aa].dataItem[i].position;
+                    item.Axis = _mapData.axisOperation[dualLnx].dataItem[i].position;
                 }
 
-                item.LNX = SET_DATA_VALUE(i, aa).ToString("f10");
-                item.LNY = SET_DATA_VALUE(i, bb).ToString("f10");
-                item.LNZ = SET_DATA_VALUE(i, cc).ToString("f10");
-                item.RNX = SET_DATA_VALUE(i, dd).ToString("f10");
-                item.RNY = SET_DATA_VALUE(i, ee).ToString("f10");
-                item.RNZ = SET_DATA_VALUE(i, ff).ToString("f10");
+                item.LNX = GET_DATA_VALUE(i, dualLnx).ToString("f10");
+                item.LNY = GET_DATA_VALUE(i, dualLny).ToString("f10");
+                item.LNZ = GET_DATA_VALUE(i, dualLnz).ToString("f10");
+                item.RNX = GET_DATA_VALUE(i, dualRnx).ToString("f10");
+                item.RNY = GET_DATA_VALUE(i, dualRny).ToString("f10");
+                item.RNZ = GET_DATA_VALUE(i, dualRnz).ToString("f10");
 
                 var empty = (Math.Abs(double.Parse(item.LNX))) < TOLERANCE &&
                     (Math.Abs(double.Parse(item.LNY, NumberStyles.AllowLeadingSign | NumberStyles.AllowDecimalPoint, CultureInfo.CurrentCulture))) < TOLERANCE &&
@@ -1399,13 +1398,13 @@ namespace DalnoVel.ViewModels
         /// </summary>
         private void FillArmData()
         {
-            var _maxData = Math.Max(_mapData.axisOperation[7].dataItem.Count,
-                                    Math.Max(_mapData.bandingRP.Count,
-                                             Math.Max(_mapData.bandingRN.Count,
-                                                      _mapData.bandingY.Count)));
+            var maxData = Math.Max(_mapData.axisOperation[7].dataItem.Count,
+                                   Math.Max(_mapData.bandingRP.Count,
+                                            Math.Max(_mapData.bandingRN.Count,
+                                                     _mapData.bandingY.Count)));
             _armRows.Clear();
 
-            for (int i = (0); i < _maxData; i++)
+            for (int i = 0; i < maxData; i++)
             {
                 ArmParameters item = new ArmParameters();
 
@@ -1433,15 +1432,15 @@ namespace DalnoVel.ViewModels
         }
 
         /// <summary>
-        /// Reads deviation[0] of item index1 in operation index2. Returns 0 past the end of the
+        /// Reads deviation[0] of item itemIndex in operation operationIndex. Returns 0 past the end of the
         /// operation. Values below TOLERANCE in magnitude, e.g. 3e-12, become exactly 0.0.
         /// </summary>
-        private double SET_DATA_VALUE(int index1, int index2)
+        private double GET_DATA_VALUE(int itemIndex, int operationIndex)
         {
             var value = 0.0;
-            if (index1 < _mapData.axisOperation[index2].dataItem.Count)
+            if (itemIndex < _mapData.axisOperation[operationIndex].dataItem.Count)
             {
-                value = _mapData.axisOperation[index2].dataItem[index1].deviation[0];
+                value = _mapData.axisOperation[operationIndex].dataItem[itemIndex].deviation[0];
                 if (Math.Abs(value) < TOLERANCE)
                 {
                     value = 0.0;
@@ -1454,11 +1453,11 @@ namespace DalnoVel.ViewModels
         /// Rows beyond the operation's item count are skipped without error, so grid rows with no
         /// matching file item are not written.
         /// </summary>
-        private void UPDATE_DATA_VALUE(int index1, int index2, double value)
+        private void UPDATE_DATA_VALUE(int itemIndex, int operationIndex, double value)
         {
-            if (index1 < _mapData.axisOperation[index2].dataItem.Count)
+            if (itemIndex < _mapData.axisOperation[operationIndex].dataItem.Count)
             {
-                _mapData.axisOperation[index2].dataItem[index1].deviation[0] = value;
+                _mapData.axisOperation[operationIndex].dataItem[itemIndex].deviation[0] = value;
             }
         }
 
@@ -1490,16 +1489,16 @@ namespace DalnoVel.ViewModels
                     // fewer items.
                     item.Axis = _mapData.axisOperation[0].dataItem[i].position;
                     
-                    item.LNX = SET_DATA_VALUE(i, 0).ToString("f10");
-                    item.LNY = SET_DATA_VALUE(i, 1).ToString("f10");
-                    item.LNZ = SET_DATA_VALUE(i, 2).ToString("f10");
-                    item.RNX = SET_DATA_VALUE(i, 3).ToString("f10");
-                    item.RNY = SET_DATA_VALUE(i, 4).ToString("f10");
-                    item.RNZ = SET_DATA_VALUE(i, 5).ToString("f10");
+                    item.LNX = GET_DATA_VALUE(i, 0).ToString("f10");
+                    item.LNY = GET_DATA_VALUE(i, 1).ToString("f10");
+                    item.LNZ = GET_DATA_VALUE(i, 2).ToString("f10");
+                    item.RNX = GET_DATA_VALUE(i, 3).ToString("f10");
+                    item.RNY = GET_DATA_VALUE(i, 4).ToString("f10");
+                    item.RNZ = GET_DATA_VALUE(i, 5).ToString("f10");
                     
                     if (HasLXX2)
                     {                        
-                        item.LXX2 = SET_DATA_VALUE(i, 18).ToString("f10");
+                        item.LXX2 = GET_DATA_VALUE(i, 18).ToString("f10");
                     }
                     
                     XData.Add(item);
@@ -1510,12 +1509,12 @@ namespace DalnoVel.ViewModels
                     MapAxisData item = new MapAxisData();
                     item.Axis = _mapData.axisOperation[6].dataItem[i].position;
                     
-                    item.LNX = SET_DATA_VALUE(i, 6).ToString("f10");
-                    item.LNY = SET_DATA_VALUE(i, 7).ToString("f10");
-                    item.LNZ = SET_DATA_VALUE(i, 8).ToString("f10");
-                    item.RNX = SET_DATA_VALUE(i, 9).ToString("f10");
-                    item.RNY = SET_DATA_VALUE(i, 10).ToString("f10");
-                    item.RNZ = SET_DATA_VALUE(i, 11).ToString("f10");
+                    item.LNX = GET_DATA_VALUE(i, 6).ToString("f10");
+                    item.LNY = GET_DATA_VALUE(i, 7).ToString("f10");
+                    item.LNZ = GET_DATA_VALUE(i, 8).ToString("f10");
+                    item.RNX = GET_DATA_VALUE(i, 9).ToString("f10");
+                    item.RNY = GET_DATA_VALUE(i, 10).ToString("f10");
+                    item.RNZ = GET_DATA_VALUE(i, 11).ToString("f10");
                     
                     YData.Add(item);
                 }
@@ -1525,12 +1524,12 @@ namespace DalnoVel.ViewModels
                     MapAxisData item = new MapAxisData();
                     item.Axis = _mapData.axisOperation[12].dataItem[i].position;
                     
-                    item.LNX = SET_DATA_VALUE(i, 12).ToString("f10");
-                    item.LNY = SET_DATA_VALUE(i, 13).ToString("f10");
-                    item.LNZ = SET_DATA_VALUE(i, 14).ToString("f10");
-                    item.RNX = SET_DATA_VALUE(i, 15).ToString("f10");
-                    item.RNY = SET_DATA_VALUE(i, 16).ToString("f10");
-                    item.RNZ = SET_DATA_VALUE(i, 17).ToString("f10");
+                    item.LNX = GET_DATA_VALUE(i, 12).ToString("f10");
+                    item.LNY = GET_DATA_VALUE(i, 13).ToString("f10");
+                    item.LNZ = GET_DATA_VALUE(i, 14).ToString("f10");
+                    item.RNX = GET_DATA_VALUE(i, 15).ToString("f10");
+                    item.RNY = GET_DATA_VALUE(i, 16).ToString("f10");
+                    item.RNZ = GET_DATA_VALUE(i, 17).ToString("f10");
 
                     
                     ZData.Add(item);
@@ -1599,21 +1598,21 @@ namespace DalnoVel.ViewModels
         /// </summary>
         private void UpdateDualData()
         {
-            const int aa = 18, bb = 19, cc = 20, dd = 21, ee = 22, ff = 23;
+            const int dualLnx = 18, dualLny = 19, dualLnz = 20, dualRnx = 21, dualRny = 22, dualRnz = 23;
 
             for (int i = 0; i < DData.Count; i++)
             {
-                _mapData.axisOperation[aa]
+                _mapData.axisOperation[dualLnx]
                     .dataItem[_dualRows[i]].deviation[0] = double.Parse(DData[i].LNX, NumberStyles.AllowLeadingSign | NumberStyles.AllowDecimalPoint, CultureInfo.CurrentCulture);
-                _mapData.axisOperation[bb]
+                _mapData.axisOperation[dualLny]
                     .dataItem[_dualRows[i]].deviation[0] = double.Parse(DData[i].LNY, NumberStyles.AllowLeadingSign | NumberStyles.AllowDecimalPoint, CultureInfo.CurrentCulture);
-                _mapData.axisOperation[cc]
+                _mapData.axisOperation[dualLnz]
                     .dataItem[_dualRows[i]].deviation[0] = double.Parse(DData[i].LNZ, NumberStyles.AllowLeadingSign | NumberStyles.AllowDecimalPoint, CultureInfo.CurrentCulture);
-                _mapData.axisOperation[dd]
+                _mapData.axisOperation[dualRnx]
                     .dataItem[_dualRows[i]].deviation[0] = double.Parse(DData[i].RNX, NumberStyles.AllowLeadingSign | NumberStyles.AllowDecimalPoint, CultureInfo.CurrentCulture);
-                _mapData.axisOperation[ee]
+                _mapData.axisOperation[dualRny]
                     .dataItem[_dualRows[i]].deviation[0] = double.Parse(DData[i].RNY, NumberStyles.AllowLeadingSign | NumberStyles.AllowDecimalPoint, CultureInfo.CurrentCulture);
-                _mapData.axisOperation[ff]
+                _mapData.axisOperation[dualRnz]
                     .dataItem[_dualRows[i]].deviation[0] = double.Parse(DData[i].RNZ, NumberStyles.AllowLeadingSign | NumberStyles.AllowDecimalPoint, CultureInfo.CurrentCulture);               
             }
         }
@@ -1641,9 +1640,8 @@ namespace DalnoVel.ViewModels
         /// </summary>
         private void OnSendData(object obj)
         {
-            if (obj is MapInitData)
+            if (obj is MapInitData initData)
             {
-                var initData = (MapInitData) obj;
                 for (var i = initData.StartX; i < initData.EndX; i += initData.StepX)
                 {
                     var item = new MapAxisXData();
@@ -1696,12 +1694,10 @@ namespace DalnoVel.ViewModels
         /// </summary>
         private void OnMapPropertyChanged(object obj)
         {
-            if (obj != null && obj is Parameter)
+            if (obj is Parameter param)
             {
-                var param = (Parameter)obj;
-                if (param.Name != null && param.Name is string)
+                if (param.Name is string name)
                 {
-                    var name = (string)param.Name;
                     if (name.Equals("2nd Arm machine", StringComparison.InvariantCultureIgnoreCase))
                     {
                         // The new collection holds the same item objects, so positions change in
@@ -1943,8 +1939,7 @@ namespace DalnoVel.ViewModels
         /// </summary>
         public void CheckClipboard()
         {
-            string tmp = Clipboard.GetText();
-            if (tmp.Length != 0)
+            if (Clipboard.GetText().Length != 0)
             {
                 CanExecuteMenuCommand = true;
                 OnPropertyChanged("CanExecuteMenuCommand");

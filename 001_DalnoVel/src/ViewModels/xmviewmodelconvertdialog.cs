@@ -32,14 +32,14 @@ namespace DalnoVel.ViewModels
 
         public string StatusText { get; set; }
 
-        private DalnoVelWrapper.ControllerType _type;
+        private DalnoVelWrapper.ControllerType _selectedType;
 
         public DalnoVelWrapper.ControllerType SelectedType
         {
-            get => _type;
+            get => _selectedType;
             set
             {
-                _type = value;
+                _selectedType = value;
                 // Extension is refreshed before SelectedType is announced, so the extension always
                 // follows the chosen type.
                 UpdateFormat();

@@ -65,7 +65,7 @@ namespace DalnoVel.ViewModels
 
             // Rows are limited to the shortest array. Example: 5 new values, 4 current and 6
             // positions give 4 rows.
-            var minVal = Math.Min(newValues.Length, Math.Min(curData.Length, pos.Length));
+            var rowCount = Math.Min(newValues.Length, Math.Min(curData.Length, pos.Length));
 
 
             if(_operation == Globals.RightMenuOperation.AddReverse ||
@@ -76,7 +76,7 @@ namespace DalnoVel.ViewModels
                 Array.Reverse(newValues);
             }
 
-            DirectOperation(newValues, curData, pos, minVal);
+            DirectOperation(newValues, curData, pos, rowCount);
             OnPropertyChanged("Data");
     }
 
@@ -88,9 +88,9 @@ namespace DalnoVel.ViewModels
             UpdateCaption = currentParameter; 
             Data = new System.Collections.ObjectModel.ObservableCollection<DalnoVel.Commands.Globals.RightMenuData>();
 
-            var minVal = Math.Min(newValues.Length, Math.Min(curData.Length, pos.Length));
+            var rowCount = Math.Min(newValues.Length, Math.Min(curData.Length, pos.Length));
 
-            LinearFactorsOperation(newValues, curData, pos, minVal);
+            LinearFactorsOperation(newValues, curData, pos, rowCount);
             OnPropertyChanged("Data");
 
         }
@@ -106,8 +106,7 @@ namespace DalnoVel.ViewModels
                     // Only a leading sign and a decimal point in the current culture are accepted.
                     // Group separators, exponents or spaces make parsing throw, and the row is
                     // dropped.
-                    var i1 = float.Parse(newValues[i], System.Globalization.NumberStyles.AllowLeadingSign | System.Globalization.NumberStyles.AllowDecimalPoint, System.Globalization.CultureInfo.CurrentCulture);
-                    entry.NewValue = i1;
+                    entry.NewValue = float.Parse(newValues[i], System.Globalization.NumberStyles.AllowLeadingSign | System.Globalization.NumberStyles.AllowDecimalPoint, System.Globalization.CultureInfo.CurrentCulture);
                     entry.CurrentValue = (float)curData[i];
                     entry.Position = (float)pos[i];
                     // Add sums the typed and current values. Example: 0.5 plus 1.2 gives 1.7.
@@ -134,7 +133,7 @@ namespace DalnoVel.ViewModels
                     Data.Add(entry);
                 }
                 catch (Exception ex) {
-                    // A failed row is logged and skipped, so Data can hold fewer rows than minVal
+                    // A failed row is logged and skipped, so Data can hold fewer rows than length
                     // and later rows move up.
                     DalnoVel.Utils.XmLogger.Logger.Error(ex.Message);
                 }

@@ -88,8 +88,8 @@ namespace DalnoVel
 
             // The first tab's grid menu is kept so it can be put back after a right-click over a
             // cell clears it.
-            var tabControl = tabs1.Items[0] as TabItem;
-            var dGrid = tabControl.Content as DataGrid;
+            var firstTab = tabs1.Items[0] as TabItem;
+            var dGrid = firstTab.Content as DataGrid;
             gridContextMenu = dGrid.ContextMenu;
         }
         #endregion
@@ -158,7 +158,7 @@ namespace DalnoVel
                     var cell = (DataGridCell)current;
                     dg.SelectedCells?.Clear();
                     // Every row of the column is added, and CellInfo ends on the last row.
-                    foreach (var t in (IEnumerable)dg.Items)
+                    foreach (var t in dg.Items)
                     {
                         dg.SelectedCells?.Add(new DataGridCellInfo(t, cell.Column));
                         _xmViewModelEditor.CellInfo = new DataGridCellInfo(t, cell.Column);
@@ -198,7 +198,7 @@ namespace DalnoVel
                     // The first column's header clears the selection without selecting anything.
                     if (header.DisplayIndex != 0)
                     {
-                        foreach (var t in (IEnumerable)dg.Items)
+                        foreach (var t in dg.Items)
                         {
                             dg.SelectedCells?.Add(new DataGridCellInfo(t, header.Column));
                             _xmViewModelEditor.CellInfo = new DataGridCellInfo(t, header.Column);
@@ -209,12 +209,12 @@ namespace DalnoVel
                     if (_xmViewModelEditor.CellInfo.Column != null && _xmViewModelEditor.CellInfo.Column.DisplayIndex != 0)
                     {
                         ObservableCollection<ChartRequestInfo> newRequestList = new ObservableCollection<ChartRequestInfo>();
-                        var pd = _xmViewModelEditor.GetGraphData();
+                        var graphData = _xmViewModelEditor.GetGraphData();
                         // GetGraphData returns the points as Key and their validity as Value.
                         // Invalid data leaves the old graph in place and m_isDataValid false,
                         // which makes DataGrid_LostFocus redraw later.
-                        m_isDataValid = pd.Value;
-                        var graphList = pd.Key;
+                        m_isDataValid = graphData.Value;
+                        var graphList = graphData.Key;
 
                         if (m_isDataValid)
                         {
@@ -261,7 +261,7 @@ namespace DalnoVel
                         // as "-" or "--". It counts as parseable so a negative number can be
                         // started without being reverted. value is then 0, which passes the range
                         // check.
-                        isMinus = ((((string)source.Value.ToString()).All(c => c == '-')) && (source.Value.ToString() != string.Empty));
+                        isMinus = ((source.Value.ToString().All(c => c == '-')) && (source.Value.ToString() != string.Empty));
 
                         // Only a leading sign and the current culture's decimal separator are
                         // allowed, with no group separators, exponent or surrounding spaces. "1e3"
@@ -392,7 +392,7 @@ namespace DalnoVel
         private void HandleSquareness(PropertyItem src_, bool isStringEmpty_)
         {
             p.Name = src_.PropertyName;
-            string lkKeys = (string)p.Name;
+            string propertyName = (string)p.Name;
             decimal value = 0;
 
             // Only property names exactly nine characters long are range-checked. The entry is
@@ -400,7 +400,7 @@ namespace DalnoVel
             // an empty entry counts as 0. The result goes to m_isPropertyGridDataValid and
             // m_changedPropName, which PropGrid_LostKeyboardFocus reads when the editor loses
             // focus.
-            if (lkKeys.Length == 9)
+            if (propertyName.Length == 9)
             {
                 value = (decimal)ArcSecondsToMicronsPerMeter(Convert.ToDouble(isStringEmpty_ ? 0 : p.NewValue));
 
@@ -431,13 +431,13 @@ namespace DalnoVel
         private void HandleLinearity(PropertyItem src_, bool isStringEmpty_)
         {
             p.Name = src_.PropertyName;
-            string lkKeys = (string)p.Name;
+            string propertyName = (string)p.Name;
             decimal value = 0;
 
             // Only two-character property names are range-checked, after the factor is converted
             // with ConvertFactorToMicronPerMeter. The outcome is read later in the same way as for
             // squareness.
-            if (lkKeys.Length == 2)
+            if (propertyName.Length == 2)
             {
                 value = (decimal)ConvertFactorToMicronPerMeter(Convert.ToDouble(isStringEmpty_ ? 0 : p.NewValue));
 
@@ -590,21 +590,21 @@ namespace DalnoVel
                     }
                     else
                     {
-                        CustomMessageBoxWindow cmbw = new CustomMessageBoxWindow((string)Application.Current.Resources["InvalidValue"],
+                        CustomMessageBoxWindow invalidValueBox = new CustomMessageBoxWindow((string)Application.Current.Resources["InvalidValue"],
                                                  (string)Application.Current.Resources["InvalidValueStr"],
                                                  MessageBoxButton.OK,
                                                  MessageBoxImage.Hand);
-                        CustomMessageBoxWindow cmbw1 = new CustomMessageBoxWindow((string)Application.Current.Resources["TenThousandValue"],
+                        CustomMessageBoxWindow tenThousandValueBox = new CustomMessageBoxWindow((string)Application.Current.Resources["TenThousandValue"],
                                                  (string)Application.Current.Resources["InvalidValueStr"],
                                                  MessageBoxButton.OK,
                                                  MessageBoxImage.Hand);
                         if (_xmViewModelEditor.tenThousandMsgFlag)
                         {
-                            cmbw1.ShowDialog();
+                            tenThousandValueBox.ShowDialog();
                         }
                         else
                         {
-                            cmbw.ShowDialog();
+                            invalidValueBox.ShowDialog();
                         }
                         e.Cancel = true;
                     }
@@ -665,17 +665,17 @@ namespace DalnoVel
                 if (isMinusPartOfSelectedText ||
                     (strSelected != string.Empty &&
                     double.TryParse(e_.Text, NumberStyles.AllowLeadingSign | NumberStyles.AllowDecimalPoint,
-                     CultureInfo.CurrentCulture, out var preselectedValue) &&
+                     CultureInfo.CurrentCulture, out _) &&
                     (testString.Length - 1 == strSelected.Length)))
                 {
                     tb.Text = e_.Text;
                     e_.Handled = true;
                     tb.CaretIndex = tb.Text.Length;
-                    // isUnwantedText is true for unsigned digits and decimal points, so a lone '-'
+                    // isUnsignedNumber is true for unsigned digits and decimal points, so a lone '-'
                     // replacing the text does not mark the map as changed.
-                    bool isUnwantedText = double.TryParse(e_.Text, NumberStyles.AllowDecimalPoint,
-                                                            CultureInfo.CurrentCulture, out var dowblePreValue);
-                    if (isUnwantedText)
+                    bool isUnsignedNumber = double.TryParse(e_.Text, NumberStyles.AllowDecimalPoint,
+                                                            CultureInfo.CurrentCulture, out _);
+                    if (isUnsignedNumber)
                     {
                         _xmViewModelEditor._wasChanged = true;
                         _xmViewModelEditor._wasSaved = false;
@@ -692,9 +692,8 @@ namespace DalnoVel
                         _xmViewModelEditor.tenThousandMsgFlag = true;
                     }
 
-                    double newDouble = 0;
                     var result = double.TryParse(testString, NumberStyles.AllowLeadingSign | NumberStyles.AllowDecimalPoint,
-                                                CultureInfo.CurrentCulture, out newDouble);
+                                                CultureInfo.CurrentCulture, out _);
                     e_.Handled = !result;
                     if (result)
                     {
@@ -831,7 +830,6 @@ namespace DalnoVel
             // Only the first tab's DataGrid subscribes to this event, so this check on leaving a
             // cell applies there alone. The text is restored to the value the cell held on focus
             // before the dialog opens.
-            PropertyGridEditorTextBox newFocus = e.NewFocus as PropertyGridEditorTextBox;
             TextBox oldFocus = e.OldFocus as TextBox;
             if (oldFocus != null)
             {
@@ -866,8 +864,6 @@ namespace DalnoVel
                     {
                         textBox.Text = m_oldText;
                     }
-                    bool result = double.TryParse(textBox.Text, NumberStyles.AllowLeadingSign | NumberStyles.AllowDecimalPoint,
-                        CultureInfo.CurrentCulture, out var newValue);
                     m_isClosing = false;
                 }
 
@@ -939,7 +935,7 @@ namespace DalnoVel
         private void HandlePastedValue(TextBlock textBlock_ = null, TextBox textBox_ = null)
         {
             double newValue;
-            string c = "";
+            string pastedText = "";
 
             if (textBlock_ != null)
             {
@@ -958,14 +954,14 @@ namespace DalnoVel
                     msgBox.ShowDialog();
                     return;
                 }
-                c = parts[0];
+                pastedText = parts[0];
             }
             else
             {
-                c = textBox_.Text;
+                pastedText = textBox_.Text;
             }
 
-            bool valueIsDouble = double.TryParse(c, NumberStyles.AllowLeadingSign | NumberStyles.AllowDecimalPoint,
+            bool valueIsDouble = double.TryParse(pastedText, NumberStyles.AllowLeadingSign | NumberStyles.AllowDecimalPoint,
                                                 CultureInfo.CurrentCulture, out newValue);
             if (!valueIsDouble)
             {
@@ -1000,11 +996,11 @@ namespace DalnoVel
                 {
                     if (textBlock_ != null)
                     {
-                        textBlock_.Text = c;
+                        textBlock_.Text = pastedText;
                     }
                     else if (textBox_ != null)
                     {
-                        textBox_.Text = c;
+                        textBox_.Text = pastedText;
                     }
 
                     _xmViewModelEditor._wasChanged = true;
@@ -1028,13 +1024,9 @@ namespace DalnoVel
             {
                 var textBlock = cell.Content as TextBlock;
 
-                bool val = cell.IsSelected;
-
-                if (val)
+                if (cell.IsSelected)
                 {
-                    bool editing = cell.IsEditing;
-
-                    if (editing)
+                    if (cell.IsEditing)
                     {
                         if (e.Key == Key.Back)
                         {
@@ -1059,8 +1051,7 @@ namespace DalnoVel
                             // a change and an undo step like an edit.
                             if (cell.Column.DisplayIndex != 0)
                             {
-                                double newValue = 0.000;
-                                textBlock.Text = newValue.ToString("f10");
+                                textBlock.Text = 0d.ToString("f10");
                                 _xmViewModelEditor.DataChanged();
                                 _xmViewModelEditor.AddStep();
                             }
@@ -1123,13 +1114,12 @@ namespace DalnoVel
         private void PropGrid_LostKeyboardFocus(object sender, KeyboardFocusChangedEventArgs e)
         {
             // This is skipped while a message box is up, since the box itself takes focus.
-            // newFocus holds e.OldFocus, the editor being left.
             if (!m_msgBoxIsUp)
             {
-                PropertyGridEditorTextBox newFocus = e.OldFocus as PropertyGridEditorTextBox;
-                if (newFocus != null)
+                PropertyGridEditorTextBox oldFocus = e.OldFocus as PropertyGridEditorTextBox;
+                if (oldFocus != null)
                 {
-                    PropertyItem selectedItem = newFocus.DataContext as PropertyItem;
+                    PropertyItem selectedItem = oldFocus.DataContext as PropertyItem;
                     string valueAsStr = ((CustomPropertyItem)selectedItem).Value as string;
                     bool isMinus = (valueAsStr.All(c => c == '-') && (valueAsStr != string.Empty));
 
@@ -1189,11 +1179,11 @@ namespace DalnoVel
                 // decimals.
                 if ((!m_isPropertyGridDataValid || value_ == string.Empty) || isMinus_)
                 {
-                    CustomMessageBoxWindow cmbw = new CustomMessageBoxWindow((string)Application.Current.Resources["TenThousandValueSquareness"],
+                    CustomMessageBoxWindow msgBox = new CustomMessageBoxWindow((string)Application.Current.Resources["TenThousandValueSquareness"],
                                                  (string)Application.Current.Resources["InvalidValueStr"],
                                                  MessageBoxButton.OK,
                                                  MessageBoxImage.Hand);
-                    cmbw.ShowDialog();
+                    msgBox.ShowDialog();
 
                     ((CustomPropertyItem)selectedItem_).Value =
                                     _xmViewModelEditor._mapData.squarness[((CustomPropertyItem)selectedItem_).PropertyOrder - 4].MicronsPerMeterToArcSeconds().ToString("f4");
@@ -1233,11 +1223,11 @@ namespace DalnoVel
                 // for Zeiss. It is written as text, as the configuration's Fill writes it.
                 if ((!m_isPropertyGridDataValid || value_ == string.Empty) || isMinus_)
                 {
-                    CustomMessageBoxWindow cmbw = new CustomMessageBoxWindow((string)Application.Current.Resources["TenThousandValueLinearity"],
+                    CustomMessageBoxWindow msgBox = new CustomMessageBoxWindow((string)Application.Current.Resources["TenThousandValueLinearity"],
                                                  (string)Application.Current.Resources["InvalidValueStr"],
                                                  MessageBoxButton.OK,
                                                  MessageBoxImage.Hand);
-                    cmbw.ShowDialog();
+                    msgBox.ShowDialog();
 
                     int row = (((CustomPropertyItem)selectedItem_).PropertyOrder - 1) * (_xmViewModelEditor._type == ControllerType.EZeissCAA ? 7 : 1);
                     ((CustomPropertyItem)selectedItem_).Value = Math.Round((decimal)_xmViewModelEditor._mapData.operationFactors[row][0], 8).ToString();

@@ -101,8 +101,7 @@ namespace DalnoVel.Help
         {
             if (id < HelpPages.Count)
             {
-                var page = HelpPages[++id];
-                return page;
+                return HelpPages[++id];
             }
             return new HelpPage();
         }

@@ -23,7 +23,7 @@ namespace DalnoVel.UIControls
         /// <summary>
         /// 曲线的类型：折线或曲线
         /// </summary>
-        ChartLineType clt;
+        ChartLineType chartLineType;
 
         /// <summary>
         /// Legend text; unlike ChartRequestInfo, every field here can be reset through its setter.
@@ -40,7 +40,7 @@ namespace DalnoVel.UIControls
             // The array is kept by reference, not copied; writing into the caller's array later
             // changes this curve's points.
             this.points = points;
-            this.clt = type;
+            this.chartLineType = type;
             legend = legendString;
         }
 
@@ -84,12 +84,12 @@ namespace DalnoVel.UIControls
         {
             get
             {
-                return clt;
+                return chartLineType;
             }
 
             set
             {
-                clt = value;
+                chartLineType = value;
             }
         }
 

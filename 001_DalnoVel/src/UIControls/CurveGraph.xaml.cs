@@ -61,10 +61,10 @@ namespace DalnoVel.UIControls
         {
             if (obj is Parameter)
             {
-                Parameter o = (Parameter)obj;
-                if ((o.NewValue is ObservableCollection<ChartRequestInfo>))
+                Parameter parameter = (Parameter)obj;
+                if ((parameter.NewValue is ObservableCollection<ChartRequestInfo>))
                 {
-                    _rawData = o.NewValue as ObservableCollection<ChartRequestInfo>;
+                    _rawData = parameter.NewValue as ObservableCollection<ChartRequestInfo>;
 
                     if (_rawData != null)
                         DrawGraph();
@@ -307,7 +307,6 @@ namespace DalnoVel.UIControls
                 label.FontSize = 12;
                 using System.Drawing.Font font = new System.Drawing.Font("Arial", 12); //size 12 font
                 var textSize = TextRenderer.MeasureText(label.Text, font);
-                var index = xStep;
                 var startPosition = (revertXOrient ? points[points.Count() - 1].X : points[0].X);
                 var xValue = (i < steps
                                   ? startPosition + xGraphStep * i - textSize.Width / 2

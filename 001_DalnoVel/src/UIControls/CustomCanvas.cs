@@ -18,9 +18,9 @@ namespace DalnoVel.UIControls
             {
                 // Parent and grandparent must both be Grid; otherwise as yields null and the next
                 // access throws.
-                Grid parentGrid1 = this.Parent as Grid;
-                Grid parentGrid2 = parentGrid1.Parent as Grid;
-                width = parentGrid2.ActualWidth;
+                Grid parentGrid = this.Parent as Grid;
+                Grid grandparentGrid = parentGrid.Parent as Grid;
+                width = grandparentGrid.ActualWidth;
                 this.InvalidateVisual();
             }
 

@@ -40,29 +40,29 @@ namespace DalnoVel.Views.Pages
             string text = control.Text;
             int caret = control.CaretIndex, length = text.Length;
             Func<char, bool> isAllowed = c => c == ' ' || char.IsLetterOrDigit(c) || c == '_';
-            bool isEmty = string.IsNullOrWhiteSpace(text);
-            if (isEmty)
+            bool isEmpty = string.IsNullOrWhiteSpace(text);
+            if (isEmpty)
             {
                 text = string.Empty;
                 control.Text = text;
             }
 
-            bool isTextValied = text.All(isAllowed);
-            bool chackDoubleSpace = false;
+            bool isTextValid = text.All(isAllowed);
+            bool hasDoubleSpace = false;
 
             if (text.Length > 1)
             {
                 if (text[text.Length - 1] == ' ' && text[text.Length - 2] == ' ')
                 {
-                    chackDoubleSpace = true;
+                    hasDoubleSpace = true;
                 }
             }
             // Disallowed characters are dropped wherever they are, e.g. "a!b" becomes "ab"; a
             // second trailing space is dropped. Setting Text re-enters this handler.
-            if (!isTextValied || chackDoubleSpace)
+            if (!isTextValid || hasDoubleSpace)
             {
                 // text is never empty here, because All is true for empty text.
-                text = isTextValied ? text.Remove(text.Length - 1) : new string(text.Where(isAllowed).ToArray());
+                text = isTextValid ? text.Remove(text.Length - 1) : new string(text.Where(isAllowed).ToArray());
                 control.Text = text;
             }
             

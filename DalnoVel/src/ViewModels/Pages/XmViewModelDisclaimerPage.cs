@@ -56,12 +56,12 @@ namespace DalnoVel.ViewModels.Pages
 
             string id = "DisclaimerTitle";
             // Controller types other than Shef and Y use the generic disclaimer title.
-            switch ((int)MapType)
+            switch (MapType)
             {
-                case (int)ControllerType.Shef:
+                case ControllerType.Shef:
                     id = "DisclaimerTitleShef";
                     break;
-                case (int)ControllerType.EZeissY:
+                case ControllerType.EZeissY:
                     id = "DisclaimerTitleZeissY";
                     break;
             }
@@ -71,22 +71,22 @@ namespace DalnoVel.ViewModels.Pages
             // The text key depends on the controller type. For CMMC, Dea and Canvas it also
             // depends on the model. For example, type Dea with model BS_B3C_FB2 gives
             // "DisclaimerTextDeaFb2", and type CMMC with model UC400 gives "DisclaimerText1C".
-            switch ((int)MapType)
+            switch (MapType)
             {
-                case (int)ControllerType.Mitutoyo:
+                case ControllerType.Mitutoyo:
                     textId = Model == ControllerModel.CMMC ? "DisclaimerText1A" : Model == ControllerModel.UC400 ? "DisclaimerText1C" : "DisclaimerText1B";
                     break;
-                case (int)ControllerType.EHexagonBSDEA:
-                case (int)ControllerType.Canvas:
+                case ControllerType.EHexagonBSDEA:
+                case ControllerType.Canvas:
                     textId = (Model == ControllerModel.DEA_B3C_FB2) || (Model == ControllerModel.BS_B3C_FB2) ? "DisclaimerTextDeaFb2" : "DisclaimerTextDea";
                     break;
-                case (int)ControllerType.Shef:
+                case ControllerType.Shef:
                     textId = "DisclaimerText3";
                     break;
-                case (int)ControllerType.EZeissCAA:
+                case ControllerType.EZeissCAA:
                     textId = "DisclaimerTextZeiss";
                     break;
-                case (int)ControllerType.EZeissY:
+                case ControllerType.EZeissY:
                     textId = "DisclaimerTextZeissY";
                     break;
                 default:

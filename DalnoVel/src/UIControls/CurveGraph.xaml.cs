@@ -307,10 +307,9 @@ namespace DalnoVel.UIControls
                 label.FontSize = 12;
                 using System.Drawing.Font font = new System.Drawing.Font("Arial", 12); //size 12 font
                 var textSize = TextRenderer.MeasureText(label.Text, font);
-                var startPosition = (revertXOrient ? points[points.Count() - 1].X : points[0].X);
                 var xValue = (i < steps
-                                  ? startPosition + xGraphStep * i - textSize.Width / 2
-                                  : startPosition + xGraphStep * (i - 1) + xGraphStep - textSize.Width / 2
+                                  ? startX + xGraphStep * i - textSize.Width / 2
+                                  : startX + xGraphStep * (i - 1) + xGraphStep - textSize.Width / 2
                               );
                 Canvas.SetLeft(label, xValue);
 
